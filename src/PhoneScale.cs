@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Shrinks the object to 75% on IPHONE4 devices.
+/// </summary>
+public class PhoneScale : MonoBehaviour
+{
+    const float scale = 0.75f;
+    
+    public void Start()
+    {
+        if(Game.DEVICE == DeviceType.IPHONE4)
+        {
+            transform.localScale = new Vector3(transform.localScale.x * scale, transform.localScale.y * scale, transform.localScale.z * scale);
+        }        
+    }
+}
