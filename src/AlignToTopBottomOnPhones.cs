@@ -10,7 +10,7 @@ public class AlignToTopBottomOnPhones : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
-		if(Game.DEVICE == GameProperties.Device.Phone) {
+		if(Game.DEVICE == Game.DeviceType.Phone) {
 			// The Edge value doubles as a sign, so Top puts the object distFromEdge below the top
 			// of the view and Bottom puts it distFromEdge above the bottom, both relative to the
 			// camera's current y.

@@ -23,7 +23,7 @@ public class ButtonsController : MonoBehaviour {
 	
 	// Use this for initialization
 	private void Start () {
-		if (Game.DEVICE == GameProperties.Device.Phone) {
+		if (Game.DEVICE == Game.DeviceType.Phone) {
 			// These are static, so the phone sizes stay in place for the rest of the session once
 			// they are set.
 			ITEM_WIDTH = 0.48f;

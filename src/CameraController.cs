@@ -18,7 +18,7 @@ public class CameraController : MonoBehaviour {
 	/// moved back up so their world positions do not change.
 	/// </summary>
 	private void Awake() {
-		if (Game.DEVICE == GameProperties.Device.Phone) {
+		if (Game.DEVICE == Game.DeviceType.Phone) {
 			Transform containerTransform = transform.parent;
 			containerTransform.position = new Vector3(containerTransform.position.x, containerTransform.position.y - LEVEL_CAMERA_Y_OFFSET_PHONE, containerTransform.position.z);
 			Camera.main.orthographicSize = Camera.main.orthographicSize + LEVEL_CAMERA_SIZE_OFFSET_PHONE;
@@ -99,7 +99,7 @@ public class CameraController : MonoBehaviour {
 	}
 
 	public void Flash() {
-		if (Game.DEVICE == GameProperties.Device.Phone) {
+		if (Game.DEVICE == Game.DeviceType.Phone) {
 			animation.Play("CameraWarp_phone");
 		} else {
 			animation.Play("CameraWarp");

@@ -78,7 +78,7 @@ public class ChapterSelector : ClickableObject
                 else if (child.gameObject.name == "button_start") {
                     ClickableStartChapter scrItem = child.gameObject.GetComponent<ClickableStartChapter>();
                     scrItem.levelName = chapter[2];
-                    scrItem.gameTime = (chapter[3] == "past") ? WarpController.GameTime.TIME_PAST : WarpController.GameTime.TIME_PRESENT;
+                    scrItem.gameTime = (chapter[3] == "past") ? WarpController.GameTime.PAST : WarpController.GameTime.FUTURE;
                     scrItem.chapterNumber = i+1;
                 }
                 else if (child.gameObject.name == "button_continue") {

@@ -186,6 +186,7 @@ public class LevelManager: MonoBehaviour
 			
 			if (level)
 			{
+				GetComponent<MusicController>().FadeDone();
 				//What if coming from title screen?
 				if (dest.type == Destination.Type.USE_POS)
 				{

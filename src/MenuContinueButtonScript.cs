@@ -6,7 +6,7 @@ public class MenuContinueButtonScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		if (!PlayerPrefs.HasKey("gameStarted"))
+		if (!PlayerPrefs.HasKey("CurrentLevel"))
 		{
 			Destroy(this.gameObject);
 		}

@@ -36,7 +36,7 @@ public class MenuInputController : MonoBehaviour
             tracker.GetComponent<Pointer>().SetFade(false);
             tracker.GetComponent<Pointer>().SetOpacity(0.5f);
         }
-        if (Game.DEVICE == DeviceType.IPHONE4)
+        if (Game.DEVICE == Game.DeviceType.Phone)
         {
             Camera.main.orthographicSize = MENU_CAMERA_SIZE_PHONE;
         }

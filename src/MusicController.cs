@@ -122,7 +122,7 @@ public class MusicController : MonoBehaviour
         }
     }
 
-    void Warp( WarpController.GameTime newGameTime)
+    public void Warp( WarpController.GameTime newGameTime)
     {
         gameTime = newGameTime;
         // Restores the playback position so ambience does not restart when the layer changes.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shrinks the object to 75% on IPHONE4 devices.
+/// Shrinks the object to 75% on phones.
 /// </summary>
 public class PhoneScale : MonoBehaviour
 {
@@ -9,7 +9,7 @@ public class PhoneScale : MonoBehaviour
     
     public void Start()
     {
-        if(Game.DEVICE == DeviceType.IPHONE4)
+        if(Game.DEVICE == Game.DeviceType.Phone)
         {
             transform.localScale = new Vector3(transform.localScale.x * scale, transform.localScale.y * scale, transform.localScale.z * scale);
         }        

@@ -36,6 +36,7 @@ public class WarpController : MonoBehaviour
     public void Warp(bool instantaneous = false)
     {
         gameTime = (gameTime == GameTime.PAST) ? GameTime.FUTURE : GameTime.PAST;
+        GetComponent<MusicController>().Warp(gameTime);
 
         if (!instantaneous)
         {

@@ -1,0 +1,44 @@
+using System.Reflection;
+using UnityEngine;
+
+// Helpers for the scene builders: the objects a scene file would hold, made in code.
+public static class Build
+{
+	// A child of parent (or a root) at local position x, y, z with scale sx, sy.
+	public static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, float sx = 1, float sy = 1)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+		}
+		go.transform.localPosition = new Vector3(x, y, z);
+		go.transform.localScale = new Vector3(sx, sy, 1);
+		return go;
+	}
+
+	// An object with a unit BoxCollider (sized by its scale) and a Renderer.
+	public static GameObject Box(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, float sx = 1, float sy = 1)
+	{
+		GameObject go = Obj(name, parent, x, y, z, sx, sy);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Renderer>();
+		return go;
+	}
+
+	public static AudioClip Clip(string name)
+	{
+		return (AudioClip)Resources.Load(name);
+	}
+
+	public static TextAsset Text(string name)
+	{
+		return (TextAsset)Resources.Load(name);
+	}
+
+	// Sets a field as the inspector would, private [SerializeField] ones too.
+	public static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in of the engine's Time: a fixed 0.02 s frame.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; internal set; }
+
+		public static float deltaTime
+		{
+			get { return 0.02f; }
+		}
+
+		public static float fixedDeltaTime
+		{
+			get { return 0.02f; }
+		}
+	}
+}
