@@ -54,7 +54,9 @@ public static class GameScenes
 		cam.AddComponent<WarpController>();
 		cam.AddComponent<MusicController>();
 
-		Build.Obj("buttons", cam, 0, 22, 5, 5, 5).AddComponent<ButtonsController>().inventoryPrefab = item;
+		GameObject buttons = Build.Obj("buttons", cam, 0, 22, 5, 5, 5);
+		buttons.AddComponent<ButtonsController>().inventoryPrefab = item;
+		buttons.AddComponent<AlignToTopBottomOnPhones>().distFromEdge = 3;
 
 		GameObject dialog = Build.Obj("dialog", cam, 0, -18, 2, 10, 10);
 		dialog.AddComponent<DialogController>();
@@ -102,8 +104,8 @@ public static class GameScenes
 		Walk<ClickableWalkTo>("ward_bed", level, -20, -14, 20, 8, Act.GRAB_LOW, 9, Dir.Left);
 		Walk<ClickableWalkTo>("ward_window", level, 10, 6, 12, 12, Act.LOOK_HIGH, 0, Dir.Indifferent);
 		Walk<ClickableWalkTo>("ward_patient", level, 35, -12, 6, 16, Act.TALK, -6, Dir.Right);
-		Walk<ClickableWalkTo>("ward_lamp", level, -35, -8, 3, 8, Act.LOOK_HAND_LEVEL, 4, Dir.Left);
-		Walk<ClickableWalkTo>("ward_flowers", level, 50, -10, 3, 4, Act.GRAB_HAND_LEVEL, -4, Dir.Right);
+		Walk<ClickableWalkTo>("ward_lamp", level, -35, -8, 5, 8, Act.LOOK_HAND_LEVEL, 4, Dir.Left);
+		Walk<ClickableWalkTo>("ward_flowers", level, 50, -10, 5, 5, Act.GRAB_HAND_LEVEL, 4, Dir.Left);
 		Build.Box("ward_wall", level, -78, 0, 30, 4, 51.2f).AddComponent<ClickableWall>();
 		LevelContent.Ward(level);
 	}
@@ -114,7 +116,7 @@ public static class GameScenes
 		GameObject level = Level("yard", 200, "hospital_ward", -85, 5, Dir.Right, 0);
 		Walk<ClickableWalkTo>("yard_bench", level, 30, -15, 14, 6, Act.LOOK_LOW, -9, Dir.Right);
 		Walk<ClickableWalkTo>("yard_drawer", level, -40, -14, 8, 8, Act.GRAB_DRAWER, 6, Dir.Left);
-		Walk<ClickableWalkTo>("yard_card", level, 55, -10, 3, 3, Act.GRAB_CARD, -4, Dir.Right);
+		Walk<ClickableWalkTo>("yard_card", level, 55, -10, 4, 4, Act.GRAB_CARD, -4, Dir.Right);
 		Walk<ClickableWalkTo>("yard_branch", level, -10, 8, 10, 4, Act.GRAB_HIGH, 0, Dir.Indifferent);
 		Build.Box("yard_gate", level, 90, -8, 30, 8, 22).AddComponent<OutroScript>();
 		Build.Box("yard_fence", level, 98, 0, 31, 4, 51.2f).AddComponent<ClickableWall>();
@@ -158,17 +160,14 @@ public static class GameScenes
 		return c;
 	}
 
-	// The hero: every sheet 4x4 tiles on a blank texture; walk and run step on frames 1 and 5. The
-	// art faces right at a positive x scale (CameraController.SaveHero).
+	// The hero: every sheet 4x4 tiles on a blank texture; walk and run step on frames 1 and 5.
 	static GameObject Hero()
 	{
 		GameObject go = Build.Obj("hero", null, 0, -10, 10, 8, 20);
 		HeroController hc = go.AddComponent<HeroController>();
 		hc.walkSpeed = 0.3f;
 		hc.runSpeed = 0.6f;
-		HeroAnimation anim = Animate(go, null);
-		go.AddComponent<AudioSource>();
-		Animate(Build.Obj("shadow", go, 0, 0, 0.5f), anim);
+		Animate(Build.Obj("shadow", go, 0, 0, 0.5f), Animate(go, null));
 		return go;
 	}
 
@@ -183,9 +182,9 @@ public static class GameScenes
 			if (f.FieldType == typeof(HeroAnimation.Sheet))
 			{
 				string n = f.Name;
-				f.SetValue(a, from != null ? f.GetValue(from) : n.StartsWith("walk") || n.StartsWith("run") ?
-					Sheet(n, n.Length > 4 ? 3 : 8, n == "run" ? 16 : 12, n.Length > 4 ? new int[0] : new int[] { 1, 5 }) :
-					Sheet(n, 6, 12, new int[0]));
+				bool loop = n == "walk" || n == "run";
+				f.SetValue(a, from != null ? f.GetValue(from) : Sheet(n, loop ? 8 : n.StartsWith("walk") || n.StartsWith("run") ? 3 : 6,
+					n == "run" ? 16 : 12, loop ? new int[] { 1, 5 } : new int[0]));
 			}
 		}
 		return a;

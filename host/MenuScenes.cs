@@ -57,7 +57,7 @@ public static class MenuScenes
 
 	static ClickableGotoLevel Goto(string name, GameObject parent, float x, float y, string level, float sx = 16, float sy = 5)
 	{
-		ClickableGotoLevel g = Build.Box(name, parent, x, y, 0, sx, sy).AddComponent<ClickableGotoLevel>();
+		ClickableGotoLevel g = Build.Box(name, parent, x, y, -0.5f, sx, sy).AddComponent<ClickableGotoLevel>();
 		g.levelName = level;
 		return g;
 	}
@@ -103,11 +103,7 @@ public static class MenuScenes
 		Goto("button_donate", l, 0, -16, "donations");
 		Goto("button_web", l, 38, -24, "http://www.example.com/", 10, 4);
 		Build.Box("button_reset", l, -38, -24, 0, 10, 4).AddComponent<ClickableObject>().showWalkToMessage = false;
-		NewsReader news = Text("news", l, 0, -29).gameObject.AddComponent<NewsReader>();
-		if (newsUrl != null)
-		{
-			news.url = newsUrl;
-		}
+		Text("news", l, 0, -29).gameObject.AddComponent<NewsReader>().url = newsUrl;
 		IntroScrolling clouds = Build.Obj("clouds", l).AddComponent<IntroScrolling>();
 		clouds.scrollingObjects = new GameObject[] { Shown("cloud_a", l, -20, 28, 8, 20, 6), Shown("cloud_b", l, 20, 20, 8, 14, 4) };
 		clouds.scrollingSpeed = new float[] { 0.02f, 0.01f };

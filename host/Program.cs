@@ -9,7 +9,8 @@ public class Options
 	public float Dpi = 0;
 	public RuntimePlatform Platform = RuntimePlatform.Android;
 	public string Prefs = "game.prefs";
-	public string NewsUrl = null;
+	// The news feed is fetched from this machine unless --news-url says otherwise.
+	public string NewsUrl = "http://127.0.0.1:8080/news.xml";
 }
 
 // Does the engine player's part: scenes, frames, the player's input and what the screen shows.
@@ -35,11 +36,14 @@ public class GameHost
 		Screen.dpi = o.Dpi;
 		Application.platform = o.Platform;
 		PlayerPrefs.FilePath = o.Prefs;
+		// FadeController first, so a Fade asked for in the game's first frame is kept; MenuLevelManager before it,
+		// so the menu's first Fade is taken over by FadeAway instead of loading the first screen twice.
+		Engine.ExecutionOrder[typeof(MenuLevelManager)] = -2;
 		Engine.ExecutionOrder[typeof(FadeController)] = -1;
 		MenuScenes.Register(this);
 		GameScenes.Register(this);
 		Engine.LoadLevel(o.Scene);
-		Frames(1);
+		Frames(2);
 	}
 
 	static void Collect(string line)
@@ -129,9 +133,10 @@ public class GameHost
 
 	void Frames(int n)
 	{
-		for (int i = 0; i < n && !Stopped(); i++)
+		for (int i = 0; i < n && !Quit; i++)
 		{
 			Engine.Step();
+			Stopped();
 		}
 	}
 
@@ -213,9 +218,16 @@ public class GameHost
 		Renderer r = go.renderer;
 		TextMesh t = go.GetComponent<TextMesh>();
 		Camera c = Camera.main;
-		lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}: at ({1:0.##}, {2:0.##}, {3:0.##}) active={4} shown={5} inmask={6}{7}",
-			name, p.x, p.y, p.z, go.activeInHierarchy, r != null && r.enabled, c != null && (c.cullingMask & (1 << go.layer)) != 0,
-			t != null ? " text=\"" + t.text.Replace("\n", "\\n") + "\"" : ""));
+		Texture art = r != null && r.sharedMaterial != null ? r.sharedMaterial.mainTexture : null;
+		lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}: at ({1:0.##}, {2:0.##}, {3:0.##}) active={4} shown={5} inmask={6}{7}{8}",
+			name, R(p.x), R(p.y), R(p.z), go.activeInHierarchy, r != null && r.enabled, c != null && (c.cullingMask & (1 << go.layer)) != 0,
+			t != null ? " text=\"" + t.text.Replace("\n", "\\n") + "\"" : "", art != null ? " art=" + art.name : ""));
+	}
+
+	// Rounded to hundredths, without a negative zero.
+	static float R(float v)
+	{
+		return (float)Math.Round(v, 2) + 0f;
 	}
 
 	static void Main(string[] args)

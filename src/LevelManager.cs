@@ -228,7 +228,7 @@ public class LevelManager: MonoBehaviour
 							s.Select();
 						}
 						
-						hero.SetPosition(trans.position.x, trans.position.y);
+						hero.SetPosition(trans.position.x, trans.position.y, s.direction);
 						hero.Stop();
 						
 						//Broadcast

@@ -46,7 +46,7 @@ public class MenuTests : IDisposable
 	// Past the opening fade, then through the headphone notice to the main menu.
 	static string ToMenu(GameHost h)
 	{
-		return Run(h, "wait 2", "click button_next", "wait 2");
+		return Run(h, "wait 3", "click button_next", "wait 3");
 	}
 
 	[Fact]
@@ -79,15 +79,15 @@ public class MenuTests : IDisposable
 	public void Job3_HeadphoneThenMenuThenChaptersUnderFadeWithMusic()
 	{
 		GameHost h = Host();
-		string o = Run(h, "wait 2");
+		string o = Run(h, "wait 3");
 		Assert.Contains("load headphone", o);
 		Assert.Contains("play camera: Soundtrack4_outside_hospital", o);
 		Assert.Contains("shown=False", Run(h, "where fade"));
-		o = Run(h, "click button_next", "where fade", "wait 2");
+		o = Run(h, "click button_next", "where fade", "wait 3");
 		Assert.Contains("fade: at (0, 0, -9) active=True shown=True", o);
 		Assert.Contains("load intro_menu", o);
 		Assert.Contains("log Flurry event: menu screen=intro_menu", o);
-		Assert.Contains("load chapters", Run(h, "click button_chapters", "wait 2"));
+		Assert.Contains("load chapters", Run(h, "click button_chapters", "wait 3"));
 	}
 
 	[Fact]
@@ -95,9 +95,9 @@ public class MenuTests : IDisposable
 	{
 		GameHost h = Host();
 		ToMenu(h);
-		Assert.Contains("load intro_menu", Run(h, "click button_chapters", "wait 2", "click back", "wait 2"));
-		Assert.Contains("load intro_menu", Run(h, "click button_help", "wait 2", "back", "wait 2"));
-		Assert.Contains("load intro_menu", Run(h, "click button_credits", "wait 2", "back", "wait 2"));
+		Assert.Contains("load intro_menu", Run(h, "click button_chapters", "wait 3", "click back", "wait 3"));
+		Assert.Contains("load intro_menu", Run(h, "click button_help", "wait 3", "back", "wait 3"));
+		Assert.Contains("load intro_menu", Run(h, "click button_credits", "wait 3", "back", "wait 3"));
 		Assert.False(h.Quit);
 		Assert.Contains("quit", Run(h, "back"));
 		Assert.True(h.Quit);
@@ -109,15 +109,15 @@ public class MenuTests : IDisposable
 		GameHost h = Host();
 		PlayerPrefs.SetInt("UnlockedChapters", 2);
 		ToMenu(h);
-		string o = Run(h, "click button_chapters", "wait 2");
+		string o = Run(h, "click button_chapters", "wait 3");
 		Assert.Contains("text title: The Night Ward", o);
-		Assert.Contains("text description: A long night in the old\nhospital ward, when every bed\nstill had a name on it.", o);
+		Assert.Contains("text description: A long night in the old \nhospital ward, when every \nbed still had a name on it.", o);
 		Assert.Contains("text title: The Yard", o);
 		Assert.DoesNotContain("Back Inside", o);
 		Assert.Contains("active=False", Run(h, "where button_continue"));
 		Assert.Contains("text=\"The Yard\"", Run(h, "drag chapter_selector -400 0", "wait 1", "where title"));
-		Assert.Contains("title: at (0, 16.5", Run(h, "where title"));
-		o = Run(h, "click button_start", "wait 2", "prefs");
+		Assert.Contains("title: at (0, 16.5, 5)", Run(h, "where title"));
+		o = Run(h, "click button_start", "wait 3", "prefs");
 		Assert.Contains("load game_level_root", o);
 		Assert.Contains("CurrentChapter = 2", o);
 		Assert.Contains("CurrentLevel = hospital_yard", o);
@@ -125,7 +125,7 @@ public class MenuTests : IDisposable
 		Assert.Contains("UnlockedChapters = 2", o);
 		h = Host();
 		ToMenu(h);
-		o = Run(h, "click button_chapters", "wait 2", "where button_continue");
+		o = Run(h, "click button_chapters", "wait 3", "where button_continue");
 		Assert.Contains("button_continue: at (7.5, -13.5, 4.5) active=True", o);
 	}
 
@@ -134,10 +134,10 @@ public class MenuTests : IDisposable
 	{
 		GameHost h = Host();
 		ToMenu(h);
-		string o = Run(h, "click button_help", "wait 2");
-		Assert.Contains("text description: Tap the ground to walk there.\nTap twice quickly to run.", o);
+		string o = Run(h, "click button_help", "wait 3");
+		Assert.Contains("text description: Tap the ground to walk there. \nTap twice quickly to run.", o);
 		o = Run(h, "drag help_selector -400 0", "wait 1", "where description");
-		Assert.Contains("description: at (0, -4, 4.9) active=True shown=True inmask=True text=\"Tap the time machine to travel\\nbetween the past and the\\nfuture.\"", o);
+		Assert.Contains("description: at (0, -4, 5) active=True shown=True inmask=True text=\"Tap the time machine to travel \\nbetween the past and the \\nfuture.\"", o);
 	}
 
 	[Fact]
@@ -145,7 +145,7 @@ public class MenuTests : IDisposable
 	{
 		GameHost h = Host();
 		ToMenu(h);
-		string o = Run(h, "click button_credits", "wait 2");
+		string o = Run(h, "click button_credits", "wait 3");
 		Assert.Contains("text title(Clone): Story and Design", o);
 		Assert.Contains("text line(Clone): The writers", o);
 		Assert.DoesNotContain("load intro_menu", Run(h, "wait 30"));
@@ -180,15 +180,15 @@ public class MenuTests : IDisposable
 	{
 		GameHost h = Host();
 		ToMenu(h);
-		string o = Run(h, "click button_donate", "wait 2", "where error_text");
+		string o = Run(h, "click button_donate", "wait 3", "where error_text");
 		Assert.Contains("shown=True inmask=True text=\"Store not available. Try web.\"", o);
-		Assert.Contains("url http://www.example.com/donate", Run(h, "click button_web", "click back", "wait 2"));
+		Assert.Contains("url http://www.example.com/donate", Run(h, "click button_web", "click back", "wait 3"));
 		try
 		{
 			string[] ids = { "tsa_e2_usd3", "tsa_e2_usd6", "tsa_e2_usd12", "tsa_e2_usd24" };
 			GoogleIAB.SetStore(new List<GoogleSkuInfo>(Array.ConvertAll(ids, id => new GoogleSkuInfo { productId = id, price = "$" + id.Substring(8) })),
 				new List<GooglePurchase> { new GooglePurchase { productId = "tsa_e2_usd6" } }, false);
-			o = Run(h, "click button_donate", "wait 2");
+			o = Run(h, "click button_donate", "wait 3");
 			foreach (string id in ids)
 			{
 				Assert.Contains("text price: $" + id.Substring(8), o);
@@ -200,7 +200,7 @@ public class MenuTests : IDisposable
 			o = Run(h, "click button2");
 			Assert.Contains("ConsumePurchaseSucceeded", o);
 			Assert.Contains("PurchaseFailed(unpaid: tsa_e2_usd6)", o);
-			Run(h, "click back", "wait 2");
+			Run(h, "click back", "wait 3");
 		}
 		finally
 		{
@@ -208,10 +208,10 @@ public class MenuTests : IDisposable
 		}
 		h = Host(platform: RuntimePlatform.WindowsEditor);
 		ToMenu(h);
-		o = Run(h, "click button_donate", "wait 2");
+		o = Run(h, "click button_donate", "wait 3");
 		Assert.Contains("text price: DKK 19,00", o);
 		Assert.Contains("text price: DKK 159,00", o);
-		Run(h, "click back", "wait 2");
+		Run(h, "click back", "wait 3");
 	}
 
 	[Fact]
@@ -220,10 +220,10 @@ public class MenuTests : IDisposable
 		GameHost h = Host();
 		ToMenu(h);
 		Assert.Contains("button_continue: none", Run(h, "where button_continue"));
-		Run(h, "click button_chapters", "wait 2", "click button_start", "wait 2");
+		Run(h, "click button_chapters", "wait 3", "click button_start", "wait 3");
 		h = Host();
 		ToMenu(h);
 		Assert.Contains("active=True", Run(h, "where button_continue"));
-		Assert.Contains("load game_level_root", Run(h, "click button_continue", "wait 2"));
+		Assert.Contains("load game_level_root", Run(h, "click button_continue", "wait 3"));
 	}
 }

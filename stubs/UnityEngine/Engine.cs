@@ -36,6 +36,14 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The previous run's objects are torn down as at the player's exit, so static listeners let go.
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go.transform.parent == null)
+				{
+					Kill(go);
+				}
+			}
 			objects.Clear();
 			scenes.Clear();
 			doomed.Clear();

@@ -38,7 +38,7 @@ namespace UnityEngine
 			{
 				if (d[i] == 0f)
 				{
-					if (o[i] < lo[i] || o[i] > hi[i])
+					if (o[i] <= lo[i] || o[i] >= hi[i])
 					{
 						return -1f;
 					}

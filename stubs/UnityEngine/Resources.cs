@@ -1,5 +1,6 @@
-// Stand-in of the engine's Resources: text assets and audio clips read from the Resources folder.
+// Stand-in of the engine's Resources: text assets, audio clips and blank placeholder art read from the Resources folder.
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.Text;
 
@@ -19,13 +20,18 @@ namespace UnityEngine
 	{
 		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		// name.txt gives a TextAsset, name.wav an AudioClip; anything else null.
+		// name.txt gives a TextAsset, name.wav an AudioClip, name.png a blank texture of its size; anything else null.
 		public static Object Load(string path)
 		{
 			string file = Path.Combine(Folder, path), name = Path.GetFileName(path);
 			if (File.Exists(file + ".txt"))
 			{
 				return new TextAsset(File.ReadAllText(file + ".txt")) { name = name };
+			}
+			if (File.Exists(file + ".png"))
+			{
+				byte[] png = File.ReadAllBytes(file + ".png");
+				return new Texture2D(BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20))) { name = name };
 			}
 			return File.Exists(file + ".wav") ? new AudioClip(name, Length(File.ReadAllBytes(file + ".wav"))) : null;
 		}

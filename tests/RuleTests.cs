@@ -1,0 +1,105 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Rules of src/ that need no scene: saved progress, the level texts, the news reader, the fade curve.
+public class RuleTests
+{
+	static void FreshPrefs()
+	{
+		Engine.Reset();
+		PlayerPrefs.FilePath = Path.GetTempFileName();
+		PlayerPrefs.DeleteAll();
+	}
+
+	static TextAsset Text(string name, string text)
+	{
+		TextAsset t = new TextAsset(text);
+		t.name = name;
+		return t;
+	}
+
+	[Fact]
+	public void PersistentDataSavesColourAsChannelsAndUnknownStateAsDefault()
+	{
+		FreshPrefs();
+		PersistentData.SetColor("lamp", new Color(1f, 0f, 0.2f, 0.5f));
+		Assert.Equal("255,0,51,128", PlayerPrefs.GetString("lamp"));
+		Color c = PersistentData.GetColor("lamp");
+		Assert.Equal(1f, c.r);
+		Assert.Equal(128 / 255f, c.a);
+		Assert.False(PersistentData.HasColor("chair"));
+		Assert.Equal(Color.white.a, PersistentData.GetColor("chair").a);
+		Assert.Equal(PersistentData.State.DEFAULT, PersistentData.GetState("chair"));
+	}
+
+	[Fact]
+	public void ResetGameKeepsOnlyUnlockedChapters()
+	{
+		FreshPrefs();
+		PersistentData.SetInt("UnlockedChapters", 3);
+		PersistentData.SetString("CurrentLevel", "hospital_yard");
+		PersistentData.SetState("lamp", PersistentData.State.DISABLED);
+		PersistentData.ResetGame();
+		Assert.Equal(3, PersistentData.GetInt("UnlockedChapters"));
+		Assert.False(PlayerPrefs.HasKey("CurrentLevel"));
+		Assert.Equal(PersistentData.State.DEFAULT, PersistentData.GetState("lamp"));
+	}
+
+	[Fact]
+	public void CommentsParserLooksUpByColumnCyclesCommentsAndAnswersGenerically()
+	{
+		FreshPrefs();
+		GameObject prefab = Engine.Prefab(() =>
+		{
+			GameObject go = new GameObject("COMMENT_PARSER");
+			CommentsParser p = go.AddComponent<CommentsParser>();
+			p.textComments = Text("c", "name;description;comment\nlamp;Old lamp;First#Second\nguard;Guard;[dialogue_guard]\n");
+			p.actions = Text("a", "name;none;inv_key\ndoor;level=x;show=y\n");
+			p.interactions = Text("i", "name;inv_key\ndoor;%\n");
+			p.genericInteractions = Text("g", "Nothing happens.\n\n");
+			p.dialogues = new TextAsset[] { Text("dialogue_guard", "face_guard\nguard;Halt!") };
+			return go;
+		});
+		CommentsParser parser = ((GameObject)Object.Instantiate(prefab)).GetComponent<CommentsParser>();
+
+		Assert.Equal("Old lamp", parser.GetDescription("lamp"));
+		Assert.Equal("level=x", parser.GetCommands("door", "none"));
+		Assert.Equal("show=y", parser.GetCommands("door", "inv_key"));
+		Assert.True(parser.HasCommands("door", "none"));
+		Assert.False(parser.HasCommands("lamp", "none"));
+		Assert.Equal("First", parser.GetComment("lamp", 0));
+		Assert.Equal("Second", parser.GetComment("lamp", 1));
+		Assert.Equal("First", parser.GetComment("lamp", 2));
+		Assert.Equal("Nothing happens.", parser.GetInteraction("door", "inv_key"));
+		Assert.Equal("[dialogue]face_guard\nguard;Halt!", parser.GetComment("guard", 0));
+	}
+
+	[Fact]
+	public void TinyXmlReaderReadsTagsStopsAtClosingTagAndEndsOnTrailingOpeningTag()
+	{
+		TinyXmlReader reader = new TinyXmlReader("<news><item><text> Hello </text><link>http://a</link></item><item>");
+		Assert.True(reader.Read());
+		Assert.Equal("news", reader.tagName);
+		Assert.True(reader.Read());
+		Assert.True(reader.Read("item"));
+		Assert.Equal("text", reader.tagName);
+		Assert.Equal("Hello", reader.content);
+		Assert.True(reader.Read("item"));
+		Assert.False(reader.isOpeningTag);
+		Assert.True(reader.Read("item"));
+		Assert.Equal("http://a", reader.content);
+		Assert.True(reader.Read("item"));
+		Assert.False(reader.Read("item"));
+		Assert.False(reader.Read());
+	}
+
+	[Fact]
+	public void SmoothstepClampsItsInputBeforeRemapping()
+	{
+		Assert.Equal(0.15625f, HelperFuncs.smoothstep(0f, 1f, 0.25f));
+		Assert.Equal(1f, HelperFuncs.smoothstep(0.01f, 1f, 5f));
+	}
+}
