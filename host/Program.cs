@@ -140,13 +140,14 @@ public class GameHost
 		}
 	}
 
-	// An application quit ends the run after every behaviour's OnApplicationQuit.
+	// An application quit ends the run after every behaviour's OnApplicationQuit, then the scene is torn down.
 	bool Stopped()
 	{
 		if (Engine.QuitRequested && !Quit)
 		{
 			Quit = true;
 			Engine.BroadcastAll("OnApplicationQuit");
+			Engine.Reset();
 		}
 		return Quit;
 	}

@@ -163,6 +163,7 @@ namespace UnityEngine
 				hold--;
 				WakeAll();
 			}
+			TextMesh.Report();
 			Time.time += Time.deltaTime;
 		}
 

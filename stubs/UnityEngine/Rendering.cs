@@ -81,7 +81,9 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
+		static List<TextMesh> changed = new List<TextMesh>();
 		[SerializeField] string shown = "";
+		[System.NonSerialized] string reported = "";
 		public float characterSize = 1f;
 
 		public string text
@@ -89,12 +91,26 @@ namespace UnityEngine
 			get { return shown; }
 			set
 			{
-				if (value != shown)
+				shown = value;
+				if (!changed.Contains(this))
 				{
-					shown = value;
-					Engine.Emit("text " + name + ": " + value);
+					changed.Add(this);
 				}
 			}
+		}
+
+		// At the end of a frame: each text that the frame left changed, as the screen shows it.
+		internal static void Report()
+		{
+			foreach (TextMesh t in changed)
+			{
+				if (t.shown != t.reported)
+				{
+					t.reported = t.shown;
+					Engine.Emit("text " + t.name + ": " + t.shown);
+				}
+			}
+			changed.Clear();
 		}
 	}
 
