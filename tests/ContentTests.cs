@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Jobs 16-20, 23, 24: inventory, dialog, time travel, triggers, music, chapter card and the decoration
 // helpers, driven through the host's scenes and commands.
@@ -37,34 +38,6 @@ public class ContentTests : IDisposable
 			}
 		}
 		return new GameHost(new Options { Scene = scene, Dpi = dpi, Prefs = prefs });
-	}
-
-	static string Run(GameHost h, params string[] commands)
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (string c in commands)
-		{
-			h.Run(c).ForEach(l => sb.Append(l).Append('\n'));
-		}
-		return sb.ToString();
-	}
-
-	// Runs frames until done(output so far) holds (at most 20 s).
-	static string Until(GameHost h, Func<string, bool> done)
-	{
-		string o = "";
-		for (int i = 0; i < 1000 && !done(o); i++)
-		{
-			o += Run(h, "wait 0.02");
-		}
-		Assert.True(done(o), o);
-		return o;
-	}
-
-	// The same for a line, which may already be in the output before.
-	static string Until(GameHost h, string line, string before = "")
-	{
-		return before + Until(h, o => (before + o).Contains(line));
 	}
 
 	static int Count(string o, string line)

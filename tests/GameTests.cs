@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static Play;
 using Anim = HeroAnimation.AnimationType;
 
 // Jobs 11-15, 21, 22, 25, 26: the game root, its levels and hero, driven through the host's scenes and commands.
@@ -18,28 +19,6 @@ public class GameTests : IDisposable
 	GameHost Host()
 	{
 		return new GameHost(new Options { Scene = "game_level_root", Prefs = prefs });
-	}
-
-	static string Run(GameHost h, params string[] commands)
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (string c in commands)
-		{
-			h.Run(c).ForEach(l => sb.Append(l).Append('\n'));
-		}
-		return sb.ToString();
-	}
-
-	// Runs frames until done(output so far) holds (at most 20 s).
-	static string Until(GameHost h, Func<string, bool> done)
-	{
-		string o = "";
-		for (int i = 0; i < 1000 && !done(o); i++)
-		{
-			o += Run(h, "wait 0.02");
-		}
-		Assert.True(done(o));
-		return o;
 	}
 
 	static GameObject Hero

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Jobs 1-10: the splash and the menu, driven through the host's scenes and typed commands.
 public class MenuTests : IDisposable
@@ -31,16 +32,6 @@ public class MenuTests : IDisposable
 	GameHost Host(string scene = "game_start", float dpi = 0, RuntimePlatform platform = RuntimePlatform.Android, string news = null)
 	{
 		return new GameHost(new Options { Scene = scene, Dpi = dpi, Platform = platform, Prefs = prefs, NewsUrl = news ?? "http://127.0.0.1:" + FreePort() + "/" });
-	}
-
-	static string Run(GameHost h, params string[] commands)
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (string c in commands)
-		{
-			h.Run(c).ForEach(l => sb.Append(l).Append('\n'));
-		}
-		return sb.ToString();
 	}
 
 	// Past the opening fade, then through the headphone notice to the main menu.
