@@ -107,7 +107,7 @@ public class ContentTests : IDisposable
 
 		o = Until(h, "text commentbox: I unplug the radio and plug in the watch.", Run(h, "wait 2", "click ward_socket"));
 		Assert.Equal("inv_time_machine_on|", PlayerPrefs.GetString("InventoryItems"));
-		Assert.NotNull(GameObject.Find("buttons/inv_time_machine_on"));
+		Assert.Contains("art=inv_time_machine_on", Run(h, "where buttons/inv_time_machine_on/gfx"));
 		Assert.Contains("anim inv_time_machine_on: Inventory_item_timemachine_pulsate", o + Run(h, "wait 1"));
 
 		h = Host();
@@ -131,7 +131,7 @@ public class ContentTests : IDisposable
 
 		WalkTo(h, -15);
 		string o = Until(h, "text dialogbox: Visiting hours are over, young man.", Run(h, "click ward_nurse"));
-		Assert.True(Dialog("dialogBoxContainer/npc").renderer.enabled);
+		Assert.Contains("shown=True inmask=True art=face_nurse", Run(h, "where npc"));
 		Assert.False(Dialog("dialogBoxContainer/joe").renderer.enabled);
 		Assert.DoesNotContain("dialogbox", Run(h, "wait 5"));
 		Assert.Contains("text dialogbox: I am looking for my grandfather.", Run(h, "click next"));
