@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -56,14 +58,19 @@ public class RuleTests
 		{
 			GameObject go = new GameObject("COMMENT_PARSER");
 			CommentsParser p = go.AddComponent<CommentsParser>();
-			p.textComments = Text("c", "name;description;comment\nlamp;Old lamp;First#Second\nguard;Guard;[dialogue_guard]\n");
+			p.textComments = Text("c", "name;description;comment\nlamp;Old lamp;First#Second\nguard;Guard;[dialogue_guard]\nlamp;Twice;Again\n");
 			p.actions = Text("a", "name;none;inv_key\ndoor;level=x;show=y\n");
 			p.interactions = Text("i", "name;inv_key\ndoor;%\n");
 			p.genericInteractions = Text("g", "Nothing happens.\n\n");
 			p.dialogues = new TextAsset[] { Text("dialogue_guard", "face_guard\nguard;Halt!") };
 			return go;
 		});
-		CommentsParser parser = ((GameObject)Object.Instantiate(prefab)).GetComponent<CommentsParser>();
+		string log = "";
+		Action<string> collect = l => log += l + "\n";
+		Engine.Output += collect;
+		CommentsParser parser = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<CommentsParser>();
+		Engine.Output -= collect;
+		Assert.Contains("log ERROR: Dictionary contains multiple values for: lamp in file c", log);
 
 		Assert.Equal("Old lamp", parser.GetDescription("lamp"));
 		Assert.Equal("level=x", parser.GetCommands("door", "none"));
@@ -101,5 +108,41 @@ public class RuleTests
 	{
 		Assert.Equal(0.15625f, HelperFuncs.smoothstep(0f, 1f, 0.25f));
 		Assert.Equal(1f, HelperFuncs.smoothstep(0.01f, 1f, 5f));
+	}
+
+	// A game in its first level, with the given saved progress.
+	static GameHost Game(string prefs)
+	{
+		GameHost h = new GameHost(new Options { Scene = "game_level_root", Prefs = prefs });
+		Run(h, "wait 1");
+		return h;
+	}
+
+	[Fact]
+	public void CommandsUnlockOnlyUpwardsKeepAlphaAndLogAWrongMusicCommand()
+	{
+		GameHost h = Game(Path.GetTempFileName());
+		PersistentData.SetInt("UnlockedChapters", 3);
+		ClickableObject.ExecuteCommands("unlock=2");
+		Assert.Equal(3, PersistentData.GetInt("UnlockedChapters"));
+		ClickableObject.ExecuteCommands("unlock=4|setcolor=ward_monitor,120,255,120|playmusic=ward_song");
+		Assert.Equal(4, PersistentData.GetInt("UnlockedChapters"));
+		Assert.Equal("120,255,120,255", PlayerPrefs.GetString("ward_monitor"));
+		Assert.Contains("log Failed command. Wrong number of parameters: playmusic=ward_song", Run(h, "wait 0.02"));
+	}
+
+	[Fact]
+	public void InventoryReplacesAHeldNameAndRefusesAnEighthItem()
+	{
+		string prefs = Path.GetTempFileName();
+		GameHost h = Game(prefs);
+		ClickableObject.ExecuteCommands("create=inv_a,inv_b,inv_a");
+		Run(h, "wait 0.1");
+		Assert.Equal("inv_b|inv_a|", PlayerPrefs.GetString("InventoryItems"));
+		ClickableObject.ExecuteCommands("create=inv_c,inv_d,inv_e,inv_f,inv_g,inv_h|remove=inv_x");
+		string o = Run(h, "wait 0.1");
+		Assert.Contains("log ERROR: Too many items in inventory!", o);
+		Assert.Contains("log ERROR: Item inv_x not found in ButtonController", o);
+		Assert.Equal("inv_b|inv_a|inv_c|inv_d|inv_e|inv_f|inv_g|", PlayerPrefs.GetString("InventoryItems"));
 	}
 }
