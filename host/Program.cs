@@ -266,5 +266,10 @@ public class GameHost
 				Console.WriteLine("error " + e.Message);
 			}
 		}
+		// The end of the input closes the game, as the player's quit does.
+		if (!h.Quit)
+		{
+			h.Run("quit").ForEach(Console.WriteLine);
+		}
 	}
 }

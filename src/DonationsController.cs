@@ -97,6 +97,7 @@ public class DonationsController : MonoBehaviour
         Donate donateItem = button.GetComponent<Donate>();
         donateItem.productID = productID;
         donateItem.StartPurchaseEvent += StartPurchase;
+        buttons.Add(button);
     }
 
     private void AddHearts(GameObject container, int numHearts) {

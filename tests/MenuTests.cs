@@ -202,6 +202,9 @@ public class MenuTests : IDisposable
 		o = Run(h, "click button_donate", "wait 3");
 		Assert.Contains("text price: DKK 19,00", o);
 		Assert.Contains("text price: DKK 159,00", o);
+		// A press disables every button until the store answers; the editor's has no store and stays so.
+		Assert.Contains("DisableButtons", Run(h, "click button0"));
+		Assert.False(GameObject.Find("button1").collider.enabled);
 		Run(h, "click back", "wait 3");
 	}
 

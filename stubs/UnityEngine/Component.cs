@@ -119,7 +119,7 @@ namespace UnityEngine
 			get { return up == null ? localScale : Mul(up.lossyScale, localScale); }
 		}
 
-		// Setting it keeps the world position and scale.
+		// Setting it keeps the world position and scale; a move out of an inactive parent wakes.
 		public Transform parent
 		{
 			get { return up; }
@@ -129,6 +129,7 @@ namespace UnityEngine
 				Link(value);
 				localScale = value == null ? s : Div(s, value.lossyScale);
 				position = p;
+				Engine.WakeAll();
 			}
 		}
 
