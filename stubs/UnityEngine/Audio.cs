@@ -25,10 +25,7 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			if (clip != null)
-			{
-				Engine.Emit("play " + name + ": " + clip.name);
-			}
+			PlayOneShot(clip);
 		}
 
 		public void Stop() { }

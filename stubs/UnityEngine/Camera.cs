@@ -10,7 +10,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in Engine.AllObjects())
+				foreach (GameObject go in Engine.objects)
 				{
 					if (go.activeInHierarchy && go.tag == "MainCamera")
 					{

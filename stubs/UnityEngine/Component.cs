@@ -126,10 +126,14 @@ namespace UnityEngine
 			set
 			{
 				Vector3 p = position, s = lossyScale;
+				bool was = gameObject.activeInHierarchy;
 				Link(value);
 				localScale = value == null ? s : Div(s, value.lossyScale);
 				position = p;
-				Engine.WakeAll();
+				if (!was && gameObject.activeInHierarchy)
+				{
+					Engine.WakeAll();
+				}
 			}
 		}
 

@@ -37,13 +37,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			// The previous run's objects are torn down as at the player's exit, so static listeners let go.
-			foreach (GameObject go in objects.ToArray())
-			{
-				if (go.transform.parent == null)
-				{
-					Kill(go);
-				}
-			}
+			KillScene();
 			objects.Clear();
 			scenes.Clear();
 			doomed.Clear();
@@ -149,13 +143,7 @@ namespace UnityEngine
 				loads.RemoveAt(0);
 				if (!load.Value)
 				{
-					foreach (GameObject go in objects.ToArray())
-					{
-						if (go.transform.parent == null)
-						{
-							Kill(go);
-						}
-					}
+					KillScene();
 				}
 				Emit("load " + load.Key);
 				hold++;
@@ -229,6 +217,18 @@ namespace UnityEngine
 			if (o != null && !doomed.Contains(o))
 			{
 				doomed.Add(o);
+			}
+		}
+
+		// Every scene object, root by root with its children.
+		static void KillScene()
+		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go.transform.parent == null)
+				{
+					Kill(go);
+				}
 			}
 		}
 

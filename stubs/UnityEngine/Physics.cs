@@ -77,7 +77,7 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask = -1)
 		{
 			hit = new RaycastHit();
-			foreach (GameObject go in Engine.AllObjects())
+			foreach (GameObject go in Engine.objects)
 			{
 				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
 				{
