@@ -17,13 +17,30 @@ public static class Build
 		return go;
 	}
 
-	// An object with a unit BoxCollider (sized by its scale) and a Renderer.
-	public static GameObject Box(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, float sx = 1, float sy = 1)
+	// An object with a Renderer.
+	public static GameObject Shown(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, float sx = 1, float sy = 1)
 	{
 		GameObject go = Obj(name, parent, x, y, z, sx, sy);
-		go.AddComponent<BoxCollider>();
 		go.AddComponent<Renderer>();
 		return go;
+	}
+
+	// An object with a Renderer and a unit BoxCollider (sized by its scale).
+	public static GameObject Box(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, float sx = 1, float sy = 1)
+	{
+		GameObject go = Shown(name, parent, x, y, z, sx, sy);
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	// A shown (or hidden) text at x, y.
+	public static TextMesh Caption(string name, GameObject parent, float x, float y, string text = "", bool shown = true)
+	{
+		GameObject go = Shown(name, parent, x, y);
+		go.renderer.enabled = shown;
+		TextMesh t = go.AddComponent<TextMesh>();
+		t.text = text;
+		return t;
 	}
 
 	public static AudioClip Clip(string name)

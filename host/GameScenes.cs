@@ -15,8 +15,7 @@ public static class GameScenes
 		pointer = Engine.Prefab(MenuScenes.Pointer);
 		pointerDouble = Engine.Prefab(() =>
 		{
-			GameObject go = Build.Obj("pointer_double", null, 0, 0, 0, 2, 2);
-			go.AddComponent<Renderer>();
+			GameObject go = Build.Shown("pointer_double", null, 0, 0, 0, 2, 2);
 			go.AddComponent<Pointer>();
 			return go;
 		});
@@ -25,7 +24,7 @@ public static class GameScenes
 			GameObject go = Build.Obj("inventory_item");
 			go.AddComponent<BoxCollider>().size = new Vector3(2.5f, 2.5f, 1);
 			go.AddComponent<Animation>();
-			Build.Obj("gfx", go, 0, 0, 0, 2.5f, 2.5f).AddComponent<Renderer>();
+			Build.Shown("gfx", go, 0, 0, 0, 2.5f, 2.5f);
 			go.AddComponent<InventoryItem>();
 			return go;
 		});
@@ -61,24 +60,22 @@ public static class GameScenes
 		GameObject dialog = Build.Obj("dialog", cam, 0, -18, 2, 10, 10);
 		dialog.AddComponent<DialogController>();
 		GameObject comments = Build.Obj("commentBoxContainer", dialog);
-		Text("commentbox", comments, 0);
+		Build.Caption("commentbox", comments, 0, 0);
 		GameObject dialogs = Build.Obj("dialogBoxContainer", dialog);
-		Build.Obj("background", dialogs).AddComponent<Renderer>();
-		Text("dialogbox", dialogs, 0);
+		Build.Shown("background", dialogs);
+		Build.Caption("dialogbox", dialogs, 0, 0);
 		Build.Box("next", dialogs, 3, 0, -0.1f, 0.4f, 0.4f).AddComponent<ClickableButtonNext>();
-		Build.Obj("npc", dialogs, -3).AddComponent<Renderer>();
-		Build.Obj("joe", dialogs, -3).AddComponent<Renderer>();
+		Build.Shown("npc", dialogs, -3);
+		Build.Shown("joe", dialogs, -3);
 		comments.active = false;
 		dialogs.active = false;
-		Text("actionbox", dialog, 0.5f);
+		Build.Caption("actionbox", dialog, 0, 0.5f);
 
-		GameObject fade = Build.Obj("fade", cam, 0, 0, 1, 100, 60);
-		fade.AddComponent<Renderer>();
+		GameObject fade = Build.Shown("fade", cam, 0, 0, 1, 100, 60);
 		fade.AddComponent<FadeController>();
 		Build.Obj("coverCollider", fade).AddComponent<BoxCollider>();
 
-		GameObject flash = Build.Obj("flash", cam, 0, 0, 1.5f, 100, 60);
-		flash.AddComponent<Renderer>();
+		GameObject flash = Build.Shown("flash", cam, 0, 0, 1.5f, 100, 60);
 		flash.AddComponent<AudioSource>().clip = Build.Clip("time_warp");
 		flash.AddComponent<FlashController>();
 
@@ -88,13 +85,6 @@ public static class GameScenes
 		edge.edge = AlignToEdge.Edge.Right;
 		edge.distFromEdge = 3;
 		pause.AddComponent<AlignToTopBottomOnPhones>().distFromEdge = 3;
-	}
-
-	static void Text(string name, GameObject parent, float y)
-	{
-		GameObject go = Build.Obj(name, parent, 0, y);
-		go.AddComponent<Renderer>();
-		go.AddComponent<TextMesh>();
 	}
 
 	// The first level: a ward 160 wide, its door to the yard on the right.

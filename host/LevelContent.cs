@@ -29,7 +29,7 @@ public static class LevelContent
 		Walk("ward_radio", level, -52, -12, 4, 3, Act.GRAB_HAND_LEVEL, 4, Dir.Left, 0);
 		Walk("ward_socket", level, 13, -14, 4, 4, Act.GRAB_LOW, -5, Dir.Right, 0);
 		Chapter("ward_chapter", level);
-		Build.Obj("ward_dust", level, 0, 5, 20, 20, 40).AddComponent<Renderer>().gameObject.AddComponent<KeepFixed>();
+		Build.Shown("ward_dust", level, 0, 5, 20, 20, 40).AddComponent<KeepFixed>();
 	}
 
 	public static void Yard(GameObject level)
@@ -46,10 +46,10 @@ public static class LevelContent
 		Build.Box("yard_sign", level, -60, 0, 30, 6, 6).AddComponent<ClickableWall>();
 		Walk("yard_ambulance", level, -25, -12, 10, 10, Act.GRAB_DOOR_FRONT, 7, Dir.Left, 0);
 		Chapter("yard_chapter", level);
-		Build.Obj("yard_shade_left", level, -35, 0, 20, -6, 51.2f).AddComponent<Renderer>().gameObject.AddComponent<EdgeFade>();
-		Build.Obj("yard_shade_right", level, 35, 0, 20, 6, 51.2f).AddComponent<Renderer>().gameObject.AddComponent<EdgeFade>();
-		Build.Obj("yard_cloud", level, -20, 20, 45, 51.1f, 8).AddComponent<Renderer>().gameObject.AddComponent<ScrollingSprite>();
-		Build.Obj("yard_skyline", level, 0, 12, 40, 200, 16).AddComponent<Renderer>().gameObject.AddComponent<ParallaxObject>();
+		Build.Shown("yard_shade_left", level, -35, 0, 20, -6, 51.2f).AddComponent<EdgeFade>();
+		Build.Shown("yard_shade_right", level, 35, 0, 20, 6, 51.2f).AddComponent<EdgeFade>();
+		Build.Shown("yard_cloud", level, -20, 20, 45, 51.1f, 8).AddComponent<ScrollingSprite>();
+		Build.Shown("yard_skyline", level, 0, 12, 40, 200, 16).AddComponent<ParallaxObject>();
 	}
 
 	static ClickableWalkTo Walk(string name, GameObject level, float x, float y, float w, float h, Act act, float walkTo, Dir dir, int layer)
@@ -77,7 +77,7 @@ public static class LevelContent
 		GameObject card = Build.Obj(name, level, 0, 15, 20);
 		foreach (string part in new string[] { "number", "title" })
 		{
-			Build.Obj(part, card, 0, part == "title" ? 0 : 4).AddComponent<Renderer>().gameObject.AddComponent<TextMesh>();
+			Build.Caption(part, card, 0, part == "title" ? 0 : 4);
 		}
 		card.AddComponent<ChapterDisplay>();
 	}

@@ -16,7 +16,7 @@ public static class MenuScenes
 		title = Engine.Prefab(() => Label("title"));
 		line = Engine.Prefab(() => Label("line"));
 		button = Engine.Prefab(DonateButton);
-		heart = Engine.Prefab(() => Shown("heart", null, 0, 0, 0, 0.1f, 0.1f));
+		heart = Engine.Prefab(() => Build.Shown("heart", null, 0, 0, 0, 0.1f, 0.1f));
 		Engine.RegisterScene("splash", Splash);
 		Engine.RegisterScene("game_start", GameStart);
 		Engine.RegisterScene("headphone", Headphone);
@@ -29,30 +29,14 @@ public static class MenuScenes
 
 	public static GameObject Pointer()
 	{
-		GameObject p = Shown("pointer", null, 0, 0, 90, 2, 2);
+		GameObject p = Build.Shown("pointer", null, 0, 0, 90, 2, 2);
 		p.AddComponent<Pointer>();
 		return p;
 	}
 
-	static GameObject Shown(string name, GameObject parent, float x, float y, float z, float sx = 1, float sy = 1)
-	{
-		GameObject go = Build.Obj(name, parent, x, y, z, sx, sy);
-		go.AddComponent<Renderer>();
-		return go;
-	}
-
-	static TextMesh Text(string name, GameObject parent, float x, float y, string text = "", bool shown = true)
-	{
-		GameObject go = Shown(name, parent, x, y, 0);
-		go.renderer.enabled = shown;
-		TextMesh t = go.AddComponent<TextMesh>();
-		t.text = text;
-		return t;
-	}
-
 	static GameObject Label(string name)
 	{
-		return Text(name, null, 0, 0).gameObject;
+		return Build.Caption(name, null, 0, 0).gameObject;
 	}
 
 	static ClickableGotoLevel Goto(string name, GameObject parent, float x, float y, string level, float sx = 16, float sy = 5)
@@ -64,7 +48,7 @@ public static class MenuScenes
 
 	static void Splash()
 	{
-		Shown("logo", null, 0, 0, 0).AddComponent<Start>();
+		Build.Shown("logo", null, 0, 0, 0).AddComponent<Start>();
 		Build.Obj("beta").AddComponent<ExpireBeta>();
 		Build.Obj("game").AddComponent<Game>();
 	}
@@ -79,7 +63,7 @@ public static class MenuScenes
 		cam.AddComponent<MusicController>();
 		cam.AddComponent<MenuLevelManager>();
 		cam.AddComponent<MenuInputController>().pointer = pointer;
-		GameObject fade = Shown("fade", cam, 0, 0, 1, 120, 80);
+		GameObject fade = Build.Shown("fade", cam, 0, 0, 1, 120, 80);
 		fade.AddComponent<FadeController>();
 		Build.Obj("coverCollider", fade).AddComponent<BoxCollider>();
 	}
@@ -94,7 +78,7 @@ public static class MenuScenes
 	static void IntroMenu()
 	{
 		GameObject l = Build.Obj("level");
-		Shown("title", l, 0, 24, 0, 40, 10).AddComponent<PhoneScale>();
+		Build.Shown("title", l, 0, 24, 0, 40, 10).AddComponent<PhoneScale>();
 		Goto("button_continue", l, 0, 12, "game_level_root").loadAdditive = false;
 		l.transform.Find("button_continue").gameObject.AddComponent<MenuContinueButtonScript>();
 		Goto("button_chapters", l, 0, 5, "chapters");
@@ -103,11 +87,11 @@ public static class MenuScenes
 		Goto("button_donate", l, 0, -16, "donations");
 		Goto("button_web", l, 38, -24, "http://www.example.com/", 10, 4);
 		Build.Box("button_reset", l, -38, -24, 0, 10, 4).AddComponent<ClickableObject>().showWalkToMessage = false;
-		Text("news", l, 0, -29).gameObject.AddComponent<NewsReader>().url = newsUrl;
+		Build.Caption("news", l, 0, -29).gameObject.AddComponent<NewsReader>().url = newsUrl;
 		IntroScrolling clouds = Build.Obj("clouds", l).AddComponent<IntroScrolling>();
-		clouds.scrollingObjects = new GameObject[] { Shown("cloud_a", l, -20, 28, 8, 20, 6), Shown("cloud_b", l, 20, 20, 8, 14, 4) };
+		clouds.scrollingObjects = new GameObject[] { Build.Shown("cloud_a", l, -20, 28, 8, 20, 6), Build.Shown("cloud_b", l, 20, 20, 8, 14, 4) };
 		clouds.scrollingSpeed = new float[] { 0.02f, 0.01f };
-		Shown("mouse_hint", l, 0, -34, 0, 20, 2).AddComponent<KillOnAndroid>();
+		Build.Shown("mouse_hint", l, 0, -34, 0, 20, 2).AddComponent<KillOnAndroid>();
 		GameObject spawn = Build.Obj("spawn", l);
 		spawn.tag = "SPAWN_POINT";
 		spawn.AddComponent<SpawnPoint>();
@@ -131,10 +115,10 @@ public static class MenuScenes
 	static GameObject Card()
 	{
 		GameObject c = Build.Obj("chapter", null, 0, 0, 5, 30, 30);
-		Shown("image", c, 0, 0.2f, -0.1f, 0.8f, 0.4f);
-		Shown("card", c, 0, 0, 0.1f, 1, 1.2f);
-		Text("title", c, 0, 0.55f);
-		Text("description", c, 0, -0.15f);
+		Build.Shown("image", c, 0, 0.2f, -0.1f, 0.8f, 0.4f);
+		Build.Shown("card", c, 0, 0, 0.1f, 1, 1.2f);
+		Build.Caption("title", c, 0, 0.55f);
+		Build.Caption("description", c, 0, -0.15f);
 		Build.Box("button_start", c, -0.25f, -0.45f, -0.5f, 0.4f, 0.1f).AddComponent<ClickableStartChapter>();
 		Goto("button_continue", c, 0.25f, -0.45f, "game_level_root", 0.4f, 0.1f).loadAdditive = false;
 		return c;
@@ -152,8 +136,8 @@ public static class MenuScenes
 	static GameObject Icon()
 	{
 		GameObject i = Build.Obj("icon", null, 0, 0, 5, 10, 10);
-		Shown("image", i, 0, 0.5f, -0.1f);
-		Text("description", i, 0, -0.4f);
+		Build.Shown("image", i, 0, 0.5f, -0.1f);
+		Build.Caption("description", i, 0, -0.4f);
 		return i;
 	}
 
@@ -175,11 +159,11 @@ public static class MenuScenes
 		Build.Set(dc, "buttonPrefab", button);
 		Build.Set(dc, "heart", heart);
 		Goto("button_web", d, 19.5f, -20, "http://www.example.com/donate");
-		Text("donation_text", l, 0, 24, "Enjoying the game? A donation keeps it going.");
-		Text("donation_thanks", l, 0, 24, "Thank you!", false);
-		Text("donation_failed", l, 0, 24, "The donation did not go through.", false);
-		Text("error_text", l, 0, -4, "", false);
-		foreach (GameObject sp in new GameObject[] { Shown("spinner_donating", l, 0, -28, 0, 3, 3), Shown("spinner_store", l, 0, -4, 0, 3, 3) })
+		Build.Caption("donation_text", l, 0, 24, "Enjoying the game? A donation keeps it going.");
+		Build.Caption("donation_thanks", l, 0, 24, "Thank you!", false);
+		Build.Caption("donation_failed", l, 0, 24, "The donation did not go through.", false);
+		Build.Caption("error_text", l, 0, -4, "", false);
+		foreach (GameObject sp in new GameObject[] { Build.Shown("spinner_donating", l, 0, -28, 0, 3, 3), Build.Shown("spinner_store", l, 0, -4, 0, 3, 3) })
 		{
 			sp.AddComponent<Spinner>();
 			sp.renderer.enabled = false;
@@ -193,7 +177,7 @@ public static class MenuScenes
 		GameObject b = Build.Box("button", null, 0, 0, 0, 10, 8);
 		b.AddComponent<Donate>();
 		Build.Obj("hearts", b, 0, 0.25f, -0.1f, 0.1f, 0.125f);
-		Text("price", b, 0, -0.3f).transform.localScale = new Vector3(0.1f, 0.125f, 1);
+		Build.Caption("price", b, 0, -0.3f).transform.localScale = new Vector3(0.1f, 0.125f, 1);
 		return b;
 	}
 }
