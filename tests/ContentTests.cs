@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -9,15 +6,8 @@ using static Play;
 
 // Jobs 16-20, 23, 24: inventory, dialog, time travel, triggers, music, chapter card and the decoration
 // helpers, driven through the host's scenes and commands.
-public class ContentTests : IDisposable
+public class ContentTests : PrefsTest
 {
-	string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-
-	public void Dispose()
-	{
-		File.Delete(prefs);
-	}
-
 	// Saved progress as a former run would leave it, then a start in that scene.
 	GameHost Host(string scene = "game_level_root", float dpi = 0, params (string, object)[] saved)
 	{
@@ -56,11 +46,6 @@ public class ContentTests : IDisposable
 			o += Run(h, "click " + (int)p.x + " " + (int)p.y, "wait 3");
 		}
 		return o;
-	}
-
-	static GameObject Hero
-	{
-		get { return GameObject.Find("hero"); }
 	}
 
 	static ButtonsController Buttons

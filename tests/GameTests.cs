@@ -1,29 +1,15 @@
 using System;
-using System.IO;
-using System.Text;
 using UnityEngine;
 using Xunit;
 using static Play;
 using Anim = HeroAnimation.AnimationType;
 
 // Jobs 11-15, 21, 22, 25, 26: the game root, its levels and hero, driven through the host's scenes and commands.
-public class GameTests : IDisposable
+public class GameTests : PrefsTest
 {
-	string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-
-	public void Dispose()
-	{
-		File.Delete(prefs);
-	}
-
 	GameHost Host()
 	{
 		return new GameHost(new Options { Scene = "game_level_root", Prefs = prefs });
-	}
-
-	static GameObject Hero
-	{
-		get { return GameObject.Find("hero"); }
 	}
 
 	static Anim State

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -10,15 +9,8 @@ using Xunit;
 using static Play;
 
 // Jobs 1-10: the splash and the menu, driven through the host's scenes and typed commands.
-public class MenuTests : IDisposable
+public class MenuTests : PrefsTest
 {
-	string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-
-	public void Dispose()
-	{
-		File.Delete(prefs);
-	}
-
 	static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);

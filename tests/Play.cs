@@ -1,10 +1,28 @@
 using System;
+using System.IO;
 using System.Text;
+using UnityEngine;
 using Xunit;
+
+// A test with a prefs file of its own, removed afterwards.
+public abstract class PrefsTest : IDisposable
+{
+	protected string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+
+	public void Dispose()
+	{
+		File.Delete(prefs);
+	}
+}
 
 // Typed commands for the tests, as a player types them into host/.
 public static class Play
 {
+	public static GameObject Hero
+	{
+		get { return GameObject.Find("hero"); }
+	}
+
 	public static string Run(GameHost h, params string[] commands)
 	{
 		StringBuilder sb = new StringBuilder();

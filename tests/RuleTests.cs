@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -7,12 +6,12 @@ using static Play;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Rules of src/ that need no scene: saved progress, the level texts, the news reader, the fade curve.
-public class RuleTests
+public class RuleTests : PrefsTest
 {
-	static void FreshPrefs()
+	void FreshPrefs()
 	{
 		Engine.Reset();
-		PlayerPrefs.FilePath = Path.GetTempFileName();
+		PlayerPrefs.FilePath = prefs;
 		PlayerPrefs.DeleteAll();
 	}
 
@@ -121,7 +120,7 @@ public class RuleTests
 	[Fact]
 	public void CommandsUnlockOnlyUpwardsKeepAlphaAndLogAWrongMusicCommand()
 	{
-		GameHost h = Game(Path.GetTempFileName());
+		GameHost h = Game(prefs);
 		PersistentData.SetInt("UnlockedChapters", 3);
 		ClickableObject.ExecuteCommands("unlock=2");
 		Assert.Equal(3, PersistentData.GetInt("UnlockedChapters"));
@@ -134,7 +133,6 @@ public class RuleTests
 	[Fact]
 	public void InventoryReplacesAHeldNameAndRefusesAnEighthItem()
 	{
-		string prefs = Path.GetTempFileName();
 		GameHost h = Game(prefs);
 		ClickableObject.ExecuteCommands("create=inv_a,inv_b,inv_a");
 		Run(h, "wait 0.1");
