@@ -42,7 +42,7 @@ public class GameHost
 		Engine.ExecutionOrder[typeof(FadeController)] = -1;
 		MenuScenes.Register(this);
 		GameScenes.Register(this);
-		Engine.LoadLevel(o.Scene);
+		Application.LoadLevel(o.Scene);
 		Frames(2);
 	}
 

@@ -67,11 +67,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		public static void LoadLevel(string name)
-		{
-			Load(name, false);
-		}
-
 		internal static void Load(string name, bool additive)
 		{
 			if (!scenes.ContainsKey(name))
