@@ -48,6 +48,7 @@ public static class MenuScenes
 
 	static void Splash()
 	{
+		Build.Obj("camera", null, 0, 0, -10).AddComponent<Camera>().tag = "MainCamera";
 		Build.Shown("logo", null, 0, 0, 0).AddComponent<Start>();
 		Build.Obj("beta").AddComponent<ExpireBeta>();
 		Build.Obj("game").AddComponent<Game>();

@@ -24,7 +24,7 @@ public class ClickableDoor : ClickableWalkTo {
 	
 	public override void DoAction() {
 		// The door only opens when no inventory item is selected. Otherwise, a click with an item
-		// selected falls through to the base action.
+		// selected brings the hero back from the exit to idle and falls through to the base action.
 		bool doorOpen = (GameObject.Find("newcam/camera/buttons").GetComponent<ButtonsController>().GetSelectedItem() == null);
 		
 		if (doorOpen && levelManager) {
@@ -33,6 +33,7 @@ public class ClickableDoor : ClickableWalkTo {
 			levelManager.AddPreChangeListener(new LevelManager.PreChange(ChangingLevel));
 			levelManager.LoadNewLevel(levelName, true);
 		} else {
+			heroController.Stop();
 			base.DoAction();
 		}
 	}

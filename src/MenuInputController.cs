@@ -153,13 +153,13 @@ public class MenuInputController : MonoBehaviour
     }
 
     /// <summary>
-    /// Back from credits, chapters or help returns to the main menu; from any other screen it
-    /// quits.
+    /// Back from credits, chapters, help or donations returns to the main menu; from any other
+    /// screen it quits.
     /// </summary>
     public void DoBack()
     {
         MenuLevelManager lm = Camera.main.GetComponent<MenuLevelManager>();
-        if(lm.GetCurLevel() == "credits" || lm.GetCurLevel() == "chapters" || lm.GetCurLevel() == "help")
+        if(lm.GetCurLevel() == "credits" || lm.GetCurLevel() == "chapters" || lm.GetCurLevel() == "help" || lm.GetCurLevel() == "donations")
             lm.LoadNewLevel("intro_menu");
         else
             Application.Quit();

@@ -117,6 +117,12 @@ public class GameTests : PrefsTest
 		Assert.Contains("load hospital_ward", o);
 		Assert.Equal(new Vector3(65, -10, 10), Hero.transform.position);
 		Assert.True(Hero.transform.localScale.x < 0);
+
+		// With an item selected the door stays shut and the hero, back to idle, takes the next click.
+		ClickableObject.ExecuteCommands("create=inv_key");
+		o = Run(h, "wait 1", "click inv_key", "click ward_door", "wait 12", "click 300 45", "wait 4");
+		Assert.DoesNotContain("load", o);
+		Assert.InRange(Hero.transform.position.x, 20, 35);
 	}
 
 	[Fact]

@@ -35,7 +35,7 @@ public class MenuTests : PrefsTest
 	[Fact]
 	public void Job1_SplashStaysAfterExpiryAndMenuStartsBehindIt()
 	{
-		string o = Run(Host("splash"), "wait 5");
+		string o = Run(Host("splash"), "wait 5", "click logo", "wait 1");
 		Assert.Contains("load splash", o);
 		Assert.DoesNotContain("load game_start", o);
 		Assert.Contains("load headphone", Run(Host(), "wait 0.1"));
@@ -81,6 +81,7 @@ public class MenuTests : PrefsTest
 		Assert.Contains("load intro_menu", Run(h, "click button_chapters", "wait 3", "click back", "wait 3"));
 		Assert.Contains("load intro_menu", Run(h, "click button_help", "wait 3", "back", "wait 3"));
 		Assert.Contains("load intro_menu", Run(h, "click button_credits", "wait 3", "back", "wait 3"));
+		Assert.Contains("load intro_menu", Run(h, "click button_donate", "wait 3", "back", "wait 3"));
 		Assert.False(h.Quit);
 		Assert.Contains("quit", Run(h, "back"));
 		Assert.True(h.Quit);
@@ -119,7 +120,7 @@ public class MenuTests : PrefsTest
 		ToMenu(h);
 		string o = Run(h, "click button_help", "wait 3");
 		Assert.Contains("text description: Tap the ground to walk there. \nTap twice quickly to run.", o);
-		o = Run(h, "drag help_selector -400 0", "wait 1", "where description");
+		o = Run(h, "drag help_selector -600 0", "wait 1", "where description");
 		Assert.Contains("description: at (0, -4, 5) active=True shown=True inmask=True text=\"Tap the time machine to travel \\nbetween the past and the \\nfuture.\"", o);
 	}
 
