@@ -40,7 +40,8 @@ public static class GameScenes
 		GameObject cam = Build.Obj("camera", Build.Obj("newcam"));
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().orthographicSize = 25.6f;
-		cam.AddComponent<AudioSource>();
+		// The level ambience plays on the camera's own source, looping.
+		cam.AddComponent<AudioSource>().loop = true;
 		cam.AddComponent<Animation>();
 		cam.AddComponent<LevelManager>().heroPrefab = hero;
 		cam.AddComponent<CameraController>().startLevelName = "hospital_ward";

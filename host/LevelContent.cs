@@ -3,7 +3,7 @@ using Dir = HeroController.Direction;
 using Act = ClickableWalkTo.InteractionType;
 
 // The levels' other parts: items, dialogue, past and future objects, triggers, music, the chapter card
-// and the decorations (jobs 16-20, 23, 24). Their texts are the ward_*/yard_* files and dialogue_ward_nurse.
+// and the level decorations (jobs 16-20, 23, 24). Their texts are the ward_*/yard_* files and dialogue_ward_nurse.
 public static class LevelContent
 {
 	public static void Ward(GameObject level)
@@ -21,7 +21,7 @@ public static class LevelContent
 		Walk("ward_curtain", level, 22, -2, 8, 16, Act.GRAB_HIGH, -6, Dir.Right, 0).gameObject.AddComponent<Animation>();
 		Walk("ward_curtain_open", level, 22, -2, 8, 16, Act.GRAB_HIGH, -6, Dir.Right, 0).disabled = true;
 		GameObject monitor = Walk("ward_monitor", level, 42, 2, 4, 4, Act.LOOK_HAND_LEVEL, -4, Dir.Right, 0).gameObject;
-		monitor.renderer.material.mainTexture = new Texture2D(256, 64);
+		monitor.renderer.material.mainTexture = new Texture2D(256, 64) { name = "ward_monitor_beat" };
 		ClickableAnimation beat = monitor.AddComponent<ClickableAnimation>();
 		beat.numHorizontalTiles = 4;
 		beat.endFrame = 3;
@@ -46,9 +46,6 @@ public static class LevelContent
 		Build.Box("yard_sign", level, -60, 0, 30, 6, 6).AddComponent<ClickableWall>();
 		Walk("yard_ambulance", level, -25, -12, 10, 10, Act.GRAB_DOOR_FRONT, 7, Dir.Left, 0);
 		Chapter("yard_chapter", level);
-		Build.Shown("yard_shade_left", level, -35, 0, 20, -6, 51.2f).AddComponent<EdgeFade>();
-		Build.Shown("yard_shade_right", level, 35, 0, 20, 6, 51.2f).AddComponent<EdgeFade>();
-		Build.Shown("yard_cloud", level, -20, 20, 45, 51.1f, 8).AddComponent<ScrollingSprite>();
 		Build.Shown("yard_skyline", level, 0, 12, 40, 200, 16).AddComponent<ParallaxObject>();
 	}
 

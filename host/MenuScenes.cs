@@ -93,6 +93,10 @@ public static class MenuScenes
 		clouds.scrollingObjects = new GameObject[] { Build.Shown("cloud_a", l, -20, 28, 8, 20, 6), Build.Shown("cloud_b", l, 20, 20, 8, 14, 4) };
 		clouds.scrollingSpeed = new float[] { 0.02f, 0.01f };
 		Build.Shown("mouse_hint", l, 0, -34, 0, 20, 2).AddComponent<KillOnAndroid>();
+		// Edge shades and a drifting haze, for a camera that stays at x = 0.
+		Build.Shown("shade_left", l, -50, 0, 7, -6, 76.8f).AddComponent<EdgeFade>();
+		Build.Shown("shade_right", l, 50, 0, 7, 6, 76.8f).AddComponent<EdgeFade>();
+		Build.Shown("haze", l, -20, 30, 9, 51.1f, 8).AddComponent<ScrollingSprite>();
 		GameObject spawn = Build.Obj("spawn", l);
 		spawn.tag = "SPAWN_POINT";
 		spawn.AddComponent<SpawnPoint>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public class Options
@@ -30,6 +31,8 @@ public class GameHost
 		Engine.Reset();
 		Engine.Output -= Collect;
 		Engine.Output += Collect;
+		// Each start begins with the device's own sleep setting.
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		lines.Clear();
 		Screen.width = 960;
 		Screen.height = 640;
@@ -215,14 +218,21 @@ public class GameHost
 			lines.Add(name + ": none");
 			return;
 		}
-		Vector3 p = go.transform.position;
+		Vector3 p = go.transform.position, s = go.transform.lossyScale;
+		Quaternion q = go.transform.rotation;
 		Renderer r = go.renderer;
 		TextMesh t = go.GetComponent<TextMesh>();
 		Camera c = Camera.main;
-		Texture art = r != null && r.sharedMaterial != null ? r.sharedMaterial.mainTexture : null;
-		lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}: at ({1:0.##}, {2:0.##}, {3:0.##}) active={4} shown={5} inmask={6}{7}{8}",
-			name, R(p.x), R(p.y), R(p.z), go.activeInHierarchy, r != null && r.enabled, c != null && (c.cullingMask & (1 << go.layer)) != 0,
-			t != null ? " text=\"" + t.text.Replace("\n", "\\n") + "\"" : "", art != null ? " art=" + art.name : ""));
+		Material m = r != null ? r.sharedMaterial : null;
+		Texture art = m != null ? m.mainTexture : null;
+		// The z rotation is the turn of the object's x axis in the screen plane.
+		float rot = (float)(Math.Atan2(2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.y * q.y + q.z * q.z)) * 180 / Math.PI);
+		string sounds = string.Join(",", Array.FindAll(go.GetComponents<AudioSource>(), a => a.isPlaying).Select(a => a.clip.name + "@" + a.volume.ToString("0.00", CultureInfo.InvariantCulture)));
+		lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}: at ({1:0.##}, {2:0.##}, {3:0.##}) scale=({4:0.##}, {5:0.##}, {6:0.##}) rot={7:0.#} active={8} shown={9} inmask={10}{11}{12}{13}",
+			name, R(p.x), R(p.y), R(p.z), R(s.x), R(s.y), R(s.z), R(rot), go.activeInHierarchy, r != null && r.enabled, c != null && (c.cullingMask & (1 << go.layer)) != 0,
+			t != null ? " text=\"" + t.text.Replace("\n", "\\n") + "\"" : "",
+			art != null ? string.Format(CultureInfo.InvariantCulture, " art={0} offset=({1:0.##}, {2:0.##})", art.name, R(m.mainTextureOffset.x), R(m.mainTextureOffset.y)) : "",
+			sounds != "" ? " sounds=" + sounds : ""));
 	}
 
 	// Rounded to hundredths, without a negative zero.

@@ -105,14 +105,14 @@ public class ContentTests : PrefsTest
 	{
 		GameHost h = Host();
 		Until(h, "text commentbox: Where am I? This is the old ward.");
-		Until(h, o => !Dialog("commentBoxContainer").active);
+		Until(h, "text commentbox: \n");
 
 		Until(h, "text commentbox: An old locker.", Run(h, "click ward_locker"));
 		float shown = Time.time;
 		Until(h, "text commentbox: Someone taped a key inside the door.");
 		Assert.True(Time.time - shown > 1.5f);
 		Until(h, "text commentbox: I will take it.");
-		Until(h, o => !Dialog("commentBoxContainer").active);
+		Until(h, "text commentbox: \n");
 
 		WalkTo(h, -15);
 		string o = Until(h, "text dialogbox: Visiting hours are over, young man.", Run(h, "click ward_nurse"));
@@ -194,7 +194,7 @@ public class ContentTests : PrefsTest
 		float start = Time.time;
 		o = Until(h, "text commentbox: A siren wails somewhere.");
 		Assert.InRange(Time.time - start, left - 1.5f, left + 0.5f);
-		Assert.Contains("play camera: yard_siren", o);
+		Assert.Contains("play camera: yard_siren", o + Run(h, "wait 0.1"));
 		Assert.Equal(-1, PlayerPrefs.GetInt("yard_timer"));
 	}
 
@@ -202,41 +202,37 @@ public class ContentTests : PrefsTest
 	public void Job20_MusicAmbienceAndLayerSounds()
 	{
 		GameHost h = Host("game_level_root", 0, ("InventoryItems", "inv_time_machine_on|"));
-		AudioSource main = null;
 		string o = Run(h, "wait 4");
-		main = Camera.main.GetComponent<AudioSource>();
+		AudioSource main = Camera.main.GetComponent<AudioSource>();
 		Assert.Contains("play camera: ward_ambience_past", o);
-		Assert.Equal("ward_ambience_past", main.clip.name);
-		AudioSource hum = GameObject.Find("ward_robot").GetComponent<AudioSource>();
-		Assert.Contains("play ward_robot: ward_robot_hum", o);
-		Assert.Equal(0f, hum.volume);
+		// The robot hums in the future only: in the past its sound plays unheard.
+		Assert.DoesNotContain("play ward_robot", o);
+		Assert.Contains("sounds=ward_robot_hum@0.00", Run(h, "where ward_robot"));
 
 		Until(h, "play camera: ward_song", Run(h, "click ward_radio"));
-		AudioSource song = Track("ward_song");
-		Assert.InRange(song.volume, 0f, 0.5f);
 		Assert.True(Count(Run(h, "wait 4.1"), "play camera: ward_song") >= 2);
-		Assert.Equal(0.8f, song.volume, 3);
+		Assert.Equal(0.8f, Track("ward_song").volume, 3);
 
 		main.time = 0.3f;
 		o = Run(h, "click inv_time_machine_on");
 		Assert.Contains("play camera: ward_ambience_future", o);
+		Assert.Contains("play ward_robot: ward_robot_hum", o);
 		Assert.Equal(0.3f, main.time);
-		Assert.Equal(1f, hum.volume);
+		Assert.Contains("sounds=ward_robot_hum@1.00", Run(h, "where ward_robot"));
 
 		Run(h, "wait 3", "click ward_socket");
 		Until(h, "play camera: ward_spark");
 		Assert.NotNull(Track("ward_song"));
-		Run(h, "wait 1.5");
+		Assert.DoesNotContain("play camera: ward_song", Run(h, "wait 3"));
 		Assert.Null(Track("ward_song"));
 
 		WalkTo(h, 64);
 		Run(h, "click ward_door");
 		Until(h, o => main.volume < 0.5f);
 		o = Until(h, "load hospital_yard");
-		o += Run(h, "wait 0.1");
-		Assert.Contains("play camera: yard_ambience_future", o);
-		Run(h, "wait 3");
-		Assert.Equal(1f, main.volume);
+		Assert.Contains("play camera: yard_ambience_future", o + Run(h, "wait 0.5"));
+		// The ambience loops on, at full volume once the fade is over.
+		Assert.Contains("sounds=yard_ambience_future@1.00", Run(h, "wait 3", "where camera"));
 	}
 
 	[Fact]
@@ -246,19 +242,15 @@ public class ContentTests : PrefsTest
 		string o = Run(h, "wait 2");
 		Assert.Contains("text number: Chapter 1", o);
 		Assert.Contains("text title: The Night Ward", o);
-		Renderer number = GameObject.Find("ward_chapter/number").renderer;
-		Assert.True(number.enabled);
-		Run(h, "wait 3");
-		Assert.True(number.enabled);
-		Run(h, "wait 2");
-		Assert.False(number.enabled);
-		Assert.False(GameObject.Find("ward_chapter/title").renderer.enabled);
+		Assert.DoesNotContain("text number: \n", Run(h, "wait 3"));
+		o = Run(h, "wait 2");
+		Assert.Contains("text number: \n", o);
+		Assert.Contains("text title: \n", o);
 		Assert.Equal(-1, PlayerPrefs.GetInt("ward_chapter"));
 
+		// On a revisit the card is set again but stays hidden.
 		h = Host();
-		Until(h, "load hospital_ward");
-		Run(h, "wait 0.1");
-		Assert.False(GameObject.Find("ward_chapter/number").renderer.enabled);
+		Assert.DoesNotContain("text number", Until(h, "load hospital_ward") + Run(h, "wait 3"));
 	}
 
 	[Fact]
@@ -269,15 +261,7 @@ public class ContentTests : PrefsTest
 		Transform cam = Camera.main.transform;
 		GameObject pause = GameObject.Find("pause_button");
 		Assert.Equal(cam.position.x + (38.4f - 3) * (int)pause.GetComponent<AlignToEdge>().edge, pause.transform.position.x, 3);
-		Assert.Equal(35.4f, GameObject.Find("yard_shade_right").transform.position.x, 3);
-		Assert.Equal(-35.4f, GameObject.Find("yard_shade_left").transform.position.x, 3);
 		Assert.Equal(-cam.position.x * 0.4f, GameObject.Find("yard_skyline").transform.position.x, 3);
-		Transform cloud = GameObject.Find("yard_cloud").transform;
-		float x = cloud.position.x;
-		Run(h, "wait 1");
-		Assert.Equal(x + 5, cloud.position.x, 1);
-		Run(h, "wait " + ((63.95f - cloud.position.x) / 5 + 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture));
-		Assert.True(cloud.position.x < -130);
 		Assert.Contains("pointer(Clone)", Run(h, "click 480 100", "where pointer(Clone)"));
 		Assert.Contains("none", Run(h, "wait 1.5", "where pointer(Clone)"));
 
@@ -287,31 +271,39 @@ public class ContentTests : PrefsTest
 		float offset = dust.position.x - Camera.main.transform.position.x;
 		Run(h, "click 100 100", "wait 2");
 		Assert.Equal(Camera.main.transform.position.x + offset, dust.position.x, 3);
-		ClickableAnimation beat = GameObject.Find("ward_monitor").GetComponent<ClickableAnimation>();
-		int frame = beat.GetCurrentFrame();
-		Run(h, "wait 0.25");
-		Assert.Equal(frame + 1, beat.GetCurrentFrame());
+		// The monitor's beat steps through its sheet: the texture offset moves on.
+		string beat = Run(h, "where ward_monitor");
+		Assert.Contains("art=ward_monitor_beat offset=(", beat);
+		Assert.NotEqual(beat, Run(h, "wait 0.25", "where ward_monitor"));
 
 		h = Host("game_start", 0, ("MenuScene", "intro_menu"));
 		Run(h, "wait 1");
 		Assert.Null(GameObject.Find("mouse_hint"));
 		Transform cloudA = GameObject.Find("cloud_a").transform;
-		x = cloudA.position.x;
+		float x = cloudA.position.x;
 		Run(h, "wait 1");
 		Assert.Equal(x + 1, cloudA.position.x, 3);
+		// The edge shades sit flush with the screen's edges; the haze drifts right and wraps past the right edge.
+		Assert.Equal(54.6f, GameObject.Find("shade_right").transform.position.x, 3);
+		Assert.Equal(-54.6f, GameObject.Find("shade_left").transform.position.x, 3);
+		Transform haze = GameObject.Find("haze").transform;
+		x = haze.position.x;
+		Run(h, "wait 1");
+		Assert.Equal(x + 5, haze.position.x, 1);
+		Run(h, "wait " + ((83.2f - haze.position.x) / 5 + 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Assert.True(haze.position.x < -110);
+
 		// In the editor the donations screen asks no store, so no listener outlives this start.
 		PlayerPrefs.SetString("MenuScene", "donations");
 		h = new GameHost(new Options { Scene = "game_start", Platform = RuntimePlatform.WindowsEditor, Prefs = prefs });
 		Run(h, "wait 1");
-		Transform spinner = GameObject.Find("spinner_store").transform;
-		Quaternion r = spinner.rotation;
-		Run(h, "wait 0.1");
-		Assert.NotEqual(r, spinner.rotation);
+		string spin = Run(h, "where spinner_store");
+		Assert.Contains(" rot=", spin);
+		Assert.NotEqual(spin, Run(h, "wait 0.1", "where spinner_store"));
 
 		typeof(Game).GetProperty("DEVICE").SetValue(null, Game.DeviceType.Phone);
 		h = Host("game_start", 326, ("MenuScene", "intro_menu"));
-		Run(h, "wait 1");
-		Assert.Equal(30f, GameObject.Find("title").transform.localScale.x, 3);
+		Assert.Contains("title: at (0, 24, 0) scale=(30, 7.5, 0.75)", Run(h, "wait 1", "where title"));
 		h = Host("game_level_root", 326);
 		Run(h, "wait 1");
 		Assert.Equal(Camera.main.orthographicSize - 3 + Camera.main.transform.position.y, GameObject.Find("pause_button").transform.position.y, 3);

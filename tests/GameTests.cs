@@ -187,12 +187,10 @@ public class GameTests : PrefsTest
 	public void Job26_ScreenKeepAliveSetByCommandAndAppliedOnStart()
 	{
 		GameHost h = Host();
-		Run(h, "wait 4", "click ward_lamp", "wait 3");
+		Assert.Contains("screen sleepTimeout -1", Run(h, "wait 4", "click ward_lamp", "wait 3"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ScreenKeepAlive"));
-		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
-		Run(h, "back", "wait 3");
-		Assert.Equal(SleepTimeout.SystemSetting, Screen.sleepTimeout);
-		Run(Host(), "wait 0.1");
-		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+		// The menu lets the screen sleep again; the game's next start applies the saved setting.
+		Assert.Contains("screen sleepTimeout -2", Run(h, "back", "wait 3"));
+		Assert.Contains("screen sleepTimeout -1", Run(Host(), "wait 0.1"));
 	}
 }

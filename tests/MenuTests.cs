@@ -67,7 +67,7 @@ public class MenuTests : PrefsTest
 		Assert.Contains("play camera: Soundtrack4_outside_hospital", o);
 		Assert.Contains("shown=False", Run(h, "where fade"));
 		o = Run(h, "click button_next", "where fade", "wait 3");
-		Assert.Contains("fade: at (0, 0, -9) active=True shown=True", o);
+		Assert.Contains("fade: at (0, 0, -9) scale=(120, 80, 1) rot=0 active=True shown=True", o);
 		Assert.Contains("load intro_menu", o);
 		Assert.Contains("log Flurry event: menu screen=intro_menu", o);
 		Assert.Contains("load chapters", Run(h, "click button_chapters", "wait 3"));
@@ -110,7 +110,7 @@ public class MenuTests : PrefsTest
 		h = Host();
 		ToMenu(h);
 		o = Run(h, "click button_chapters", "wait 3", "where button_continue");
-		Assert.Contains("button_continue: at (7.5, -13.5, 4.5) active=True", o);
+		Assert.Contains("button_continue: at (7.5, -13.5, 4.5) scale=(12, 3, 1) rot=0 active=True", o);
 	}
 
 	[Fact]
@@ -121,7 +121,7 @@ public class MenuTests : PrefsTest
 		string o = Run(h, "click button_help", "wait 3");
 		Assert.Contains("text description: Tap the ground to walk there. \nTap twice quickly to run.", o);
 		o = Run(h, "drag help_selector -600 0", "wait 1", "where description");
-		Assert.Contains("description: at (0, -4, 5) active=True shown=True inmask=True text=\"Tap the time machine to travel \\nbetween the past and the \\nfuture.\"", o);
+		Assert.Contains("description: at (0, -4, 5) scale=(10, 10, 1) rot=0 active=True shown=True inmask=True text=\"Tap the time machine to travel \\nbetween the past and the \\nfuture.\"", o);
 	}
 
 	[Fact]
@@ -166,6 +166,7 @@ public class MenuTests : PrefsTest
 		ToMenu(h);
 		string o = Run(h, "click button_donate", "wait 3", "where error_text");
 		Assert.Contains("shown=True inmask=True text=\"Store not available. Try web.\"", o);
+		Assert.DoesNotContain("text donation_thanks", o);
 		Assert.Contains("url http://www.example.com/donate", Run(h, "click button_web", "click back", "wait 3"));
 		try
 		{
@@ -178,9 +179,9 @@ public class MenuTests : PrefsTest
 				Assert.Contains("text price: $" + id.Substring(8), o);
 			}
 			Assert.Equal(10, Engine.AllObjects().FindAll(g => g.name == "heart(Clone)").Count);
-			o = Run(h, "click button3", "where donation_failed");
+			o = Run(h, "click button3");
 			Assert.Contains("log DonationsController.PurchaseFailed(unpaid: tsa_e2_usd3)", o);
-			Assert.Contains("shown=True", o);
+			Assert.Contains("text donation_failed: The donation did not go through.", o);
 			o = Run(h, "click button2");
 			Assert.Contains("ConsumePurchaseSucceeded", o);
 			Assert.Contains("PurchaseFailed(unpaid: tsa_e2_usd6)", o);

@@ -22,19 +22,52 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f, time;
 		public bool loop;
+		[System.NonSerialized] bool playing, heard;
+		[System.NonSerialized] float until;
+
+		// From Play until Stop, or until the clip's length has passed when it does not loop.
+		public bool isPlaying
+		{
+			get { return playing && clip != null && (loop || Time.time < until); }
+		}
 
 		public void Play()
 		{
-			PlayOneShot(clip);
+			playing = true;
+			heard = false;
+			until = Time.time + (clip != null ? clip.length : 0f);
 		}
 
-		public void Stop() { }
+		public void Stop()
+		{
+			playing = false;
+		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
-			if (clip != null)
+			if (clip != null && volume * volumeScale > 0f)
 			{
 				Engine.Emit("play " + name + ": " + clip.name);
+			}
+		}
+
+		// At the end of a frame: each played sound that has just become audible (playing, its source on, volume above 0).
+		internal static void Report()
+		{
+			foreach (GameObject go in Engine.objects)
+			{
+				foreach (Component c in go.components)
+				{
+					if (c is AudioSource a)
+					{
+						bool audible = a.isPlaying && a.enabled && go.activeInHierarchy && a.volume > 0f;
+						if (audible && !a.heard)
+						{
+							Engine.Emit("play " + a.name + ": " + a.clip.name);
+						}
+						a.heard = audible;
+					}
+				}
 			}
 		}
 	}

@@ -146,6 +146,7 @@ namespace UnityEngine
 				hold--;
 				WakeAll();
 			}
+			AudioSource.Report();
 			TextMesh.Report();
 			Time.time += Time.deltaTime;
 		}

@@ -81,36 +81,29 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
-		static List<TextMesh> changed = new List<TextMesh>();
-		[SerializeField] string shown = "";
+		public string text = "";
 		[System.NonSerialized] string reported = "";
 		public float characterSize = 1f;
 
-		public string text
-		{
-			get { return shown; }
-			set
-			{
-				shown = value;
-				if (!changed.Contains(this))
-				{
-					changed.Add(this);
-				}
-			}
-		}
-
-		// At the end of a frame: each text that the frame left changed, as the screen shows it.
+		// At the end of a frame: each text as the screen now shows it (its object active, its renderer on), when that changed.
 		internal static void Report()
 		{
-			foreach (TextMesh t in changed)
+			foreach (GameObject go in Engine.objects)
 			{
-				if (t.shown != t.reported)
+				foreach (Component c in go.components)
 				{
-					t.reported = t.shown;
-					Engine.Emit("text " + t.name + ": " + t.shown);
+					if (c is TextMesh t)
+					{
+						Renderer r = go.renderer;
+						string shown = go.activeInHierarchy && r != null && r.enabled ? t.text : "";
+						if (shown != t.reported)
+						{
+							t.reported = shown;
+							Engine.Emit("text " + t.name + ": " + shown);
+						}
+					}
 				}
 			}
-			changed.Clear();
 		}
 	}
 
