@@ -227,7 +227,7 @@ public class GameHost
 		Texture art = m != null ? m.mainTexture : null;
 		// The z rotation is the turn of the object's x axis in the screen plane.
 		float rot = (float)(Math.Atan2(2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.y * q.y + q.z * q.z)) * 180 / Math.PI);
-		string sounds = string.Join(",", Array.FindAll(go.GetComponents<AudioSource>(), a => a.isPlaying).Select(a => a.clip.name + "@" + a.volume.ToString("0.00", CultureInfo.InvariantCulture)));
+		string sounds = string.Join(",", go.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name + "@" + a.volume.ToString("0.00", CultureInfo.InvariantCulture)));
 		lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}: at ({1:0.##}, {2:0.##}, {3:0.##}) scale=({4:0.##}, {5:0.##}, {6:0.##}) rot={7:0.#} active={8} shown={9} inmask={10}{11}{12}{13}",
 			name, R(p.x), R(p.y), R(p.z), R(s.x), R(s.y), R(s.z), R(rot), go.activeInHierarchy, r != null && r.enabled, c != null && (c.cullingMask & (1 << go.layer)) != 0,
 			t != null ? " text=\"" + t.text.Replace("\n", "\\n") + "\"" : "",

@@ -54,20 +54,14 @@ namespace UnityEngine
 		// At the end of a frame: each played sound that has just become audible (playing, its source on, volume above 0).
 		internal static void Report()
 		{
-			foreach (GameObject go in Engine.objects)
+			foreach (AudioSource a in Engine.Components<AudioSource>())
 			{
-				foreach (Component c in go.components)
+				bool audible = a.isPlaying && a.enabled && a.gameObject.activeInHierarchy && a.volume > 0f;
+				if (audible && !a.heard)
 				{
-					if (c is AudioSource a)
-					{
-						bool audible = a.isPlaying && a.enabled && go.activeInHierarchy && a.volume > 0f;
-						if (audible && !a.heard)
-						{
-							Engine.Emit("play " + a.name + ": " + a.clip.name);
-						}
-						a.heard = audible;
-					}
+					Engine.Emit("play " + a.name + ": " + a.clip.name);
 				}
+				a.heard = audible;
 			}
 		}
 	}

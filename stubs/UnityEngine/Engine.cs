@@ -168,6 +168,21 @@ namespace UnityEngine
 			}
 		}
 
+		// Every scene component of type T, on active objects and inactive ones.
+		internal static IEnumerable<T> Components<T>()
+		{
+			foreach (GameObject go in objects)
+			{
+				foreach (Component c in go.components)
+				{
+					if (c is T t)
+					{
+						yield return t;
+					}
+				}
+			}
+		}
+
 		// Every scene script, by execution order, then creation order.
 		static List<MonoBehaviour> Behaviours()
 		{

@@ -88,20 +88,14 @@ namespace UnityEngine
 		// At the end of a frame: each text as the screen now shows it (its object active, its renderer on), when that changed.
 		internal static void Report()
 		{
-			foreach (GameObject go in Engine.objects)
+			foreach (TextMesh t in Engine.Components<TextMesh>())
 			{
-				foreach (Component c in go.components)
+				Renderer r = t.renderer;
+				string shown = t.gameObject.activeInHierarchy && r != null && r.enabled ? t.text : "";
+				if (shown != t.reported)
 				{
-					if (c is TextMesh t)
-					{
-						Renderer r = go.renderer;
-						string shown = go.activeInHierarchy && r != null && r.enabled ? t.text : "";
-						if (shown != t.reported)
-						{
-							t.reported = shown;
-							Engine.Emit("text " + t.name + ": " + shown);
-						}
-					}
+					t.reported = shown;
+					Engine.Emit("text " + t.name + ": " + shown);
 				}
 			}
 		}
