@@ -52,9 +52,8 @@ public class AudioController : MonoBehaviour {
 			int loops = (int)(curTime / audio.clip.length);
 			float curSoundTime = curTime - (loops * audio.clip.length);
 			if (startingType == SoundStartType.CONTINUE_BASED_ON_ELAPSED_TIME) {
-				// curSoundTime already includes the pitch factor, so this multiplies pitch in a
-				// second time.
-				audio.time = curSoundTime * audio.pitch;
+				// curSoundTime already includes the pitch factor.
+				audio.time = curSoundTime;
 			}
 			audio.Play();
 		}
@@ -101,8 +100,12 @@ public class AudioController : MonoBehaviour {
 	public void Update () {
 		SetVolume();
 		repeatTime -= Time.deltaTime;
+		// A stopped sound stays off until Play turns its source back on.
 		if (isLooping && repeatTime <= 0.0f && repeatDelay > 0.0f) {
 			repeatTime = audio.clip.length + repeatDelay;			
+			if (audio.enabled) {
+				audio.Play();
+			}
 		}
 	}
 	
@@ -124,7 +127,7 @@ public class AudioController : MonoBehaviour {
 		if (!isLoading || isLooping) {
 			audio.enabled = true;
 			if (startingType == SoundStartType.CONTINUE_BASED_ON_ELAPSED_TIME) {
-				audio.time = Time.time;	// resume from wherever level music is up to
+				audio.time = Time.time % audio.clip.length;	// resume from wherever level music is up to
 			}
 			audio.Play();
 		}
@@ -132,6 +135,7 @@ public class AudioController : MonoBehaviour {
 	
 	public void Stop() {
 		audio.Stop();
+		audio.enabled = false;
 	}
 	
 	private void SetVolume() {

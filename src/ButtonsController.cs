@@ -49,8 +49,10 @@ public class ButtonsController : MonoBehaviour {
 			Debug.LogError("Too many items in inventory!");
 			return;
 		}
-		// Adding a name that is already held replaces the old item. Select finds the item, and
-		// RemoveDone takes it out of the array before it is destroyed.
+		// Adding a name that is already held replaces the old item. Select finds the item (after
+		// clearing the selection, so it cannot toggle it off), and RemoveDone takes it out of the
+		// array before it is destroyed.
+		Select(string.Empty);
 		Select(itemName);
 		if (selectedItem != -1) {
 			InventoryItem oldItem = items[selectedItem];

@@ -99,10 +99,10 @@ public class ChapterSelector : ClickableObject
 
                     // Word wrap: break at the last space at or before MAX_WIDTH, then move the
                     // limit one line on. With MAX_WIDTH 28 and a 60-character text, the breaks
-                    // fall near 28 and 57. A run of more than 28 characters with no space makes
-                    // LastIndexOf return -1 and puts the break at the start.
+                    // fall near 28 and 57. A line with no space is broken at the limit.
                     while (size < str.Length) {
-                        size = str.LastIndexOf(' ', size);
+                        int space = str.LastIndexOf(' ', size);
+                        size = (space > size - ChapterSelector.MAX_WIDTH) ? space : size - 1;
                         str = str.Insert(size+1, "\n");
                         size += ChapterSelector.MAX_WIDTH + 1;
                     }

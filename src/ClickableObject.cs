@@ -520,11 +520,11 @@ public class ClickableObject : MonoBehaviour
 					break;
 				case "playmusic":
 					// PlayMusic music_file_name(without extension), volume float, fade float
-					if(parameters.Length == 2)
+					if(parameters != null && parameters.Length == 2)
 					{
 						Camera.main.GetComponent<MusicController>().PlayMusic(parameters[0], Convert.ToInt32(parameters[1]) / 100.0f, 0.0f);
 					}
-					else if(parameters.Length >= 3)
+					else if(parameters != null && parameters.Length >= 3)
 					{						
 						Camera.main.GetComponent<MusicController>().PlayMusic(parameters[0], Convert.ToInt32(parameters[1]) / 100.0f, Convert.ToInt32(parameters[2]) / 1000.0f);
 					}

@@ -303,9 +303,10 @@ public class DialogController : MonoBehaviour
 		int idx = maxLength;
 		int lineCount = 1;
 		while (idx < newtext.Length) {
-			// Wraps after the last space at or before each maxLength step. Each extra line raises
-			// the target by one LINE_HEIGHT.
-			idx = newtext.LastIndexOf (' ', idx);
+			// Wraps after the last space at or before each maxLength step, or at the step on a line
+			// with no space. Each extra line raises the target by one LINE_HEIGHT.
+			int space = newtext.LastIndexOf (' ', idx);
+			idx = (space > idx - maxLength) ? space : idx - 1;
 			newtext = newtext.Insert (idx + 1, "\n");
 			idx += maxLength + 1;
 			lineCount++;

@@ -63,10 +63,10 @@ public class HelpSelector : ClickableObject
 
                     int size = HelpSelector.MAX_WIDTH;
 
-                    // Same wrap as ChapterSelector at 30 characters, with the same problem on long
-                    // words with no spaces.
+                    // Same wrap as ChapterSelector at 30 characters.
                     while (size < str.Length) {
-                        size = str.LastIndexOf(' ', size);
+                        int space = str.LastIndexOf(' ', size);
+                        size = (space > size - HelpSelector.MAX_WIDTH) ? space : size - 1;
                         str = str.Insert(size+1, "\n");
                         size += HelpSelector.MAX_WIDTH + 1;
                     }

@@ -258,8 +258,8 @@ public class HeroAnimation : Animation2D
                 Play(warp, 1, WrapMode.Default, AnimationDone);
                 break;
             // The return clip is chosen from the state being left. TALK has no return clip, so
-            // completion is triggered at once. From any other state nothing plays, yet state still
-            // becomes RETURN_TO_IDLE.
+            // completion is triggered at once and ends in IDLE. From any other state nothing plays,
+            // yet state still becomes RETURN_TO_IDLE.
             case AnimationType.RETURN_TO_IDLE:
                 switch(state)
                 {
@@ -272,7 +272,7 @@ public class HeroAnimation : Animation2D
                     case AnimationType.LOOK_LOW:             Play(lookLowReturn, 1, WrapMode.Default, AnimationDone); break;
                     case AnimationType.LOOK_MEDIUM:          Play(lookMiddleReturn, 1, WrapMode.Default, AnimationDone); break;
                     case AnimationType.LOOK_HIGH:            Play(lookHighReturn, 1, WrapMode.Default, AnimationDone); break;
-					case AnimationType.TALK:                 AnimationDone(); break;
+					case AnimationType.TALK:                 state = type; heroAnimationDoneCallback = callback; AnimationDone(); return;
                 }
                 break;
         }
@@ -355,7 +355,6 @@ public class HeroAnimation : Animation2D
             // Nothing is chained, so the exit clip ends without returning to idle.
             case AnimationType.EXIT_LOW:
                 break;
-            // This also catches TALK, which reaches here through RETURN_TO_IDLE.
             default:
                 SetAnimation(AnimationType.IDLE);
                 break;

@@ -61,10 +61,10 @@ public class HeroController : MonoBehaviour
 		{
 			//After this we need only direction, not length
 			direction.Normalize();
-			//scale up to walkSpeed or runSpeed
+			//scale up to walkSpeed or runSpeed, but never run past the target
 			if (isRunning)
 			{
-				direction = direction * runSpeed;
+				direction = direction * Mathf.Min(runSpeed, (target - transform.position).magnitude);
 			}
 			else
 			{

@@ -50,13 +50,14 @@ public class MenuInputController : MonoBehaviour
             Vector3 trackerPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             tracker.transform.position = new Vector3(trackerPos.x, trackerPos.y, 90f);
         }
-        // Counts down every frame; a release only counts while it is below zero, so two clicks
+        // Counts down every frame; a press only counts while it is below zero, so two clicks
         // within CLICK_DELAY (0.2 s) collapse into one.
         clickDelay -= Time.deltaTime;
         foreach (Touch touch in Input.touches)
         {
-            // Only the first finger down is tracked; later fingers are ignored until it lifts.
-            if (touch.phase == TouchPhase.Began && !isDown)
+            // Only the first finger down is tracked; later fingers are ignored until it lifts. A
+            // touch that begins within CLICK_DELAY of a click is ignored, as a mouse press is.
+            if (touch.phase == TouchPhase.Began && !isDown && clickDelay < 0)
             {
                 fingerIdx = touch.fingerId;
                 isDown = true;
@@ -78,9 +79,7 @@ public class MenuInputController : MonoBehaviour
                 }
             }
 
-            // If clickDelay is still positive, the lift is ignored and isDown stays true until a
-            // later touch end.
-            if (touch.phase == TouchPhase.Ended && touch.fingerId == fingerIdx && isDown && clickDelay < 0)
+            if (touch.phase == TouchPhase.Ended && touch.fingerId == fingerIdx && isDown)
             {
                 fingerIdx = -1;
                 isDown = false;
@@ -122,7 +121,7 @@ public class MenuInputController : MonoBehaviour
             }
         }
 
-        // Unlike the touch path, this clears the press state whether or not clickDelay has run
+        // As on the touch path, this clears the press state whether or not clickDelay has run
         // out.
         if (Input.GetMouseButtonUp(0) )
         {

@@ -176,16 +176,18 @@ public class MusicController : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling again with a known name only retargets volume and delay, so it never restarts or
-    /// duplicates the track.
+    /// Calling again with a known name only retargets volume, delay and looping, and keeps a track
+    /// that is fading out after StopMusic, so it never restarts or duplicates the track.
     /// </summary>
     public void PlayMusic(string trackName, float volume = 1f, float repeatDelay = 0f )
     {
         Track track = null;
         if(tracks.TryGetValue(trackName, out track))
         {
+            track.isAlive = true;
             track.volume = volume;
             track.repeatDelay = repeatDelay;
+            track.music.loop = (repeatDelay == 0);
         }
         else
         {
@@ -199,8 +201,10 @@ public class MusicController : MonoBehaviour
         Track track = null;
         if(tracks.TryGetValue(trackName, out track))
         {
+            track.isAlive = true;
             track.volume = volume;
             track.repeatDelay = repeatDelay;
+            track.music.loop = (repeatDelay == 0);
         }
         else
         {

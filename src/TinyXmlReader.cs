@@ -19,11 +19,11 @@ public class TinyXmlReader
 
     public bool Read()
     {
-        idx = xmlString.IndexOf("<", idx);
-        if (idx == -1)
+        int s = xmlString.IndexOf("<", idx);
+        if (s == -1)
             return false;
 
-        idx++;//Skip the <
+        idx = s + 1;//Skip the <
         int e = xmlString.IndexOf(">", idx);
 
         if (e == -1)

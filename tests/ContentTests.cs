@@ -134,6 +134,10 @@ public class ContentTests : PrefsTest
 		Run(h, "click next");
 		Assert.False(Dialog("dialogBoxContainer").active);
 		Assert.Equal("", PlayerPrefs.GetString("DialogControllerMessage"));
+
+		// A run of characters longer than a caption line is broken at the line's end.
+		GameObject.Find("dialog").GetComponent<DialogController>().SetDialogMessage("Look: " + new string('x', 120) + " end.");
+		Assert.Contains("text commentbox: Look: \n" + new string('x', 105) + "\n" + new string('x', 15) + " end.", Run(h, "wait 0.1"));
 	}
 
 	[Fact]

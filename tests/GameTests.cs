@@ -72,6 +72,20 @@ public class GameTests : PrefsTest
 		Assert.Equal(Anim.RUN, State);
 		Assert.Equal(x - 0.6f * 25, Hero.transform.position.x, 0);
 		Assert.Contains("play hero: ward_step_past", o);
+
+		// A run step of more than twice the walk step still ends on the target.
+		Until(h, _ => State == Anim.IDLE);
+		Hero.GetComponent<HeroController>().runSpeed = 1.3f;
+		Run(h, "dclick 600 20");
+		target = Hero.GetComponent<HeroController>().GetDestination().x;
+		Until(h, _ => State == Anim.IDLE);
+		Assert.InRange(Hero.transform.position.x, target - 0.3f, target + 0.3f);
+
+		// Back from talking the hero is idle and walks on the next click.
+		HeroAnimation anim = Hero.GetComponent<HeroAnimation>();
+		anim.SetAnimation(Anim.TALK);
+		anim.SetAnimation(Anim.RETURN_TO_IDLE);
+		Assert.Equal(Anim.IDLE, State);
 	}
 
 	[Fact]

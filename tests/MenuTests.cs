@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -30,6 +31,37 @@ public class MenuTests : PrefsTest
 	static string ToMenu(GameHost h)
 	{
 		return Run(h, "wait 3", "click button_next", "wait 3");
+	}
+
+	// Clicks button while Resources hold the given text file in place of the shipped one; the screen it opens reads it.
+	static string OpenWith(GameHost h, string file, string text, string button)
+	{
+		string shipped = Resources.Folder;
+		Resources.Folder = Directory.CreateTempSubdirectory().FullName;
+		try
+		{
+			File.WriteAllText(Path.Combine(Resources.Folder, file + ".txt"), text);
+			return Run(h, "click " + button, "wait 3");
+		}
+		finally
+		{
+			Directory.Delete(Resources.Folder, true);
+			Resources.Folder = shipped;
+		}
+	}
+
+	// A finger's tap on the named object, as a touch screen reports it.
+	static string Tap(GameHost h, string name)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
+		string o = "";
+		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		{
+			Input.touches = new Touch[] { new Touch { fingerId = 0, position = p, phase = phase } };
+			o += Run(h, "wait 0.02");
+		}
+		Input.touches = new Touch[0];
+		return o;
 	}
 
 	[Fact]
@@ -71,6 +103,13 @@ public class MenuTests : PrefsTest
 		Assert.Contains("load intro_menu", o);
 		Assert.Contains("log Flurry event: menu screen=intro_menu", o);
 		Assert.Contains("load chapters", Run(h, "click button_chapters", "wait 3"));
+
+		// A second tap within the click delay is dropped whole: the next tap clicks its own button.
+		h = Host();
+		ToMenu(h);
+		o = Tap(h, "button_web") + Tap(h, "button_web") + Run(h, "wait 0.5") + Tap(h, "button_chapters") + Run(h, "wait 3");
+		Assert.Single(o.Split('\n'), l => l == "url http://www.example.com/");
+		Assert.Contains("load chapters", o);
 	}
 
 	[Fact]
@@ -111,6 +150,11 @@ public class MenuTests : PrefsTest
 		ToMenu(h);
 		o = Run(h, "click button_chapters", "wait 3", "where button_continue");
 		Assert.Contains("button_continue: at (7.5, -13.5, 4.5) scale=(12, 3, 1) rot=0 active=True", o);
+
+		// A word longer than a line is broken at the line's end.
+		Run(h, "click back", "wait 3");
+		o = OpenWith(h, "chapters", "Gone;chapter1;hospital_ward;past;See www.example.com/a-very-long-address-without-spaces.\nTwo;chapter2;hospital_yard;future;Two", "button_chapters");
+		Assert.Contains("text description: See \nwww.example.com/a-very-long\n-address-without-spaces.", o);
 	}
 
 	[Fact]
@@ -122,6 +166,10 @@ public class MenuTests : PrefsTest
 		Assert.Contains("text description: Tap the ground to walk there. \nTap twice quickly to run.", o);
 		o = Run(h, "drag help_selector -600 0", "wait 1", "where description");
 		Assert.Contains("description: at (0, -4, 5) scale=(10, 10, 1) rot=0 active=True shown=True inmask=True text=\"Tap the time machine to travel \\nbetween the past and the \\nfuture.\"", o);
+
+		Run(h, "back", "wait 3");
+		o = OpenWith(h, "help", "help_walk;Tapanywhereonthegroundtowalkthere, then wait.", "button_help");
+		Assert.Contains("text description: Tapanywhereonthegroundtowalkth\nere, then wait.", o);
 	}
 
 	[Fact]

@@ -103,10 +103,12 @@ public class RuleTests : PrefsTest
 	}
 
 	[Fact]
-	public void SmoothstepClampsItsInputBeforeRemapping()
+	public void SmoothstepRemapsItsInputThenClamps()
 	{
 		Assert.Equal(0.15625f, HelperFuncs.smoothstep(0f, 1f, 0.25f));
 		Assert.Equal(1f, HelperFuncs.smoothstep(0.01f, 1f, 5f));
+		Assert.Equal(0.5f, HelperFuncs.smoothstep(2f, 4f, 3f));
+		Assert.Equal(0f, HelperFuncs.smoothstep(2f, 4f, 1f));
 	}
 
 	// A game in its first level, with the given saved progress.
@@ -118,7 +120,7 @@ public class RuleTests : PrefsTest
 	}
 
 	[Fact]
-	public void CommandsUnlockOnlyUpwardsKeepAlphaAndLogAWrongMusicCommand()
+	public void CommandsUnlockOnlyUpwardsKeepAlphaLogAWrongMusicCommandAndRestartAFadingTrack()
 	{
 		GameHost h = Game(prefs);
 		PersistentData.SetInt("UnlockedChapters", 3);
@@ -128,6 +130,31 @@ public class RuleTests : PrefsTest
 		Assert.Equal(4, PersistentData.GetInt("UnlockedChapters"));
 		Assert.Equal("120,255,120,255", PlayerPrefs.GetString("ward_monitor"));
 		Assert.Contains("log Failed command. Wrong number of parameters: playmusic=ward_song", Run(h, "wait 0.02"));
+		ClickableObject.ExecuteCommands("playmusic=ward_song,80|stopmusic=ward_song|playmusic=ward_song,80");
+		Assert.Contains("play camera: ward_song", Run(h, "wait 1"));
+	}
+
+	[Fact]
+	public void LayerSoundRepeatsAfterItsDelayAndResumesWithinItsClip()
+	{
+		GameHost h = Game(prefs);
+		AudioSource bell = ((GameObject)UnityEngine.Object.Instantiate(Engine.Prefab(() =>
+		{
+			GameObject go = new GameObject("bell");
+			AudioSource source = go.AddComponent<AudioSource>();
+			source.clip = Build.Clip("ward_spark");
+			source.loop = true;
+			AudioController ac = go.AddComponent<AudioController>();
+			Build.Set(ac, "repeatDelay", 0.5f);
+			Build.Set(ac, "startingType", AudioController.SoundStartType.CONTINUE_BASED_ON_ELAPSED_TIME);
+			return go;
+		}))).GetComponent<AudioSource>();
+		float length = bell.clip.length;
+		Assert.True(Time.time > length);
+		bell.GetComponent<AudioController>().Play();
+		Assert.InRange(bell.time, 0f, length);
+		string o = Run(h, "wait " + (2 * length + 0.6f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Assert.Equal(3, o.Split("play bell(Clone): ward_spark").Length - 1);
 	}
 
 	[Fact]
