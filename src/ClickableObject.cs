@@ -684,7 +684,8 @@ public class ClickableObject : MonoBehaviour
 
 	public virtual void Scroll( Vector2 fingerPos )
 	{
-		if(showWalkToMessage) {
+		// The menu has no dialog to show the message in.
+		if(showWalkToMessage && GameObject.Find("newcam/camera/dialog") != null) {
 			GameObject.Find("newcam/camera/dialog").GetComponent<DialogController>().SetActionMessage("What is " + description);
 		}
 	}

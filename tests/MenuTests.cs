@@ -117,7 +117,8 @@ public class MenuTests : PrefsTest
 	{
 		GameHost h = Host();
 		ToMenu(h);
-		Assert.Contains("load intro_menu", Run(h, "click button_chapters", "wait 3", "click back", "wait 3"));
+		Assert.DoesNotContain("ERROR", Run(h, "click button_chapters", "wait 3", "drag back 50 0"));
+		Assert.Contains("load intro_menu", Run(h, "click back", "wait 3"));
 		Assert.Contains("load intro_menu", Run(h, "click button_help", "wait 3", "back", "wait 3"));
 		Assert.Contains("load intro_menu", Run(h, "click button_credits", "wait 3", "back", "wait 3"));
 		Assert.Contains("load intro_menu", Run(h, "click button_donate", "wait 3", "back", "wait 3"));
