@@ -81,7 +81,7 @@ public class GameTests : PrefsTest
 		Until(h, _ => State == Anim.IDLE);
 		Assert.InRange(Hero.transform.position.x, target - 0.3f, target + 0.3f);
 
-		// Back from talking the hero is idle and walks on the next click.
+		// Back from talking the hero is idle again, so the next click walks.
 		HeroAnimation anim = Hero.GetComponent<HeroAnimation>();
 		anim.SetAnimation(Anim.TALK);
 		anim.SetAnimation(Anim.RETURN_TO_IDLE);
