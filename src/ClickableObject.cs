@@ -685,8 +685,9 @@ public class ClickableObject : MonoBehaviour
 	public virtual void Scroll( Vector2 fingerPos )
 	{
 		// The menu has no dialog to show the message in.
-		if(showWalkToMessage && GameObject.Find("newcam/camera/dialog") != null) {
-			GameObject.Find("newcam/camera/dialog").GetComponent<DialogController>().SetActionMessage("What is " + description);
+		GameObject dialog = GameObject.Find("newcam/camera/dialog");
+		if(showWalkToMessage && dialog != null) {
+			dialog.GetComponent<DialogController>().SetActionMessage("What is " + description);
 		}
 	}
 	
