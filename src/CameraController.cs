@@ -38,7 +38,7 @@ public class CameraController : MonoBehaviour {
 		string persistLevel = PersistentData.GetString("CurrentLevel");
 		float persistPosition = PersistentData.GetFloat("PlayerPos");
 		float persistHeight = PersistentData.GetFloat("PlayerHeight");
-		bool persistIsFacingRight = (PersistentData.GetInt("PlayerIsFacingRight") == 1 ? true : false);
+		bool persistIsFacingRight = (PersistentData.GetInt("PlayerIsFacingRight") == 1);
 		if (persistLevel != string.Empty) {
 			// A saved position of exactly 0 is treated as "no saved position", so the level loads
 			// at its default spawn.

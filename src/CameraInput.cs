@@ -42,7 +42,7 @@ public class CameraInput : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor) {
 			tracker = (GameObject) Object.Instantiate(pointer);
 			tracker.GetComponent<Pointer>().SetFade(false);
-			tracker.GetComponent<Pointer>().SetOpacity(0.5f);;
+			tracker.GetComponent<Pointer>().SetOpacity(0.5f);
 		}
 			
 		InputController inputController = Camera.main.GetComponent<InputController>();

@@ -33,7 +33,7 @@ public class ChapterDisplay : ClickableObject {
 		}
 		base.Start();
 		number.GetComponent<TextMesh>().text = description;
-		title.GetComponent<TextMesh>().text = comments.GetComment(name, 0).Trim();;
+		title.GetComponent<TextMesh>().text = comments.GetComment(name, 0).Trim();
 		if (disabled) {
 			number.renderer.enabled = false;
 			title.renderer.enabled = false;

@@ -31,7 +31,7 @@ public class MusicController : MonoBehaviour
             }
             // A delay of zero loops the clip natively; otherwise Update replays it every clip
             // length plus delay.
-            music.loop = (newDelay == 0) ? true : false;
+            music.loop = (newDelay == 0);
             // Starts silent; Update fades it up to the target volume.
             music.volume = 0f;
             repeatDelay = newDelay;
