@@ -63,11 +63,11 @@ public class ButtonsController : MonoBehaviour {
 		}
 
 		float cameraWidth = Camera.main.orthographicSize * Camera.main.aspect;
-		cameraWidth = cameraWidth / base.transform.localScale.x;
+		cameraWidth = cameraWidth / transform.localScale.x;
 		GameObject item = (GameObject)Object.Instantiate(inventoryPrefab);
 		items[numItems] = item.GetComponent<InventoryItem>();
 		items[numItems].transform.localScale = new Vector3(ITEM_WIDTH * 2, ITEM_WIDTH * 2, 1.0f);
-		items[numItems].transform.parent = base.transform;
+		items[numItems].transform.parent = transform;
 		// Slot 0 sits at the right edge, and each later slot is one item width plus spacing
 		// further left. For example, with a width of 0.64 and spacing of 0.16, each slot is 0.8
 		// apart.
@@ -158,7 +158,7 @@ public class ButtonsController : MonoBehaviour {
 	private void FixedUpdate() {
 		// slide items to correct position
 		float cameraWidth = Camera.main.orthographicSize * Camera.main.aspect;
-		cameraWidth = cameraWidth / base.transform.localScale.x;
+		cameraWidth = cameraWidth / transform.localScale.x;
 		for (int i = 0; i < numItems; i++) {
 			InventoryItem curItem = items[i];
 			// Each fixed step moves 10% of the remaining distance to the slot, so the items ease

@@ -95,7 +95,7 @@ public class CameraInput : MonoBehaviour {
 		// The screen delta is turned into a world distance by measuring it from the screen origin.
 		// For example, moving from screen point (0,0) to (50,0) gives a world x difference, which
 		// is subtracted from the camera's x.
-		base.gameObject.GetComponent<CameraController>().Scroll(Camera.main.transform.position.x - (newPos - oldPos).x);
+		GetComponent<CameraController>().Scroll(Camera.main.transform.position.x - (newPos - oldPos).x);
 	}
 	
 	public void Click(Vector2 position, bool doubleClicked) {

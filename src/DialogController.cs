@@ -239,8 +239,7 @@ public class DialogController : MonoBehaviour
             int end_pos = messageFull.IndexOf("]", start_pos);
             if (end_pos != -1)
             {
-                string tmp = messageFull.Substring(start_pos, end_pos - start_pos);
-                if(!isLoading) ClickableObject.ExecuteCommands(tmp);
+                if(!isLoading) ClickableObject.ExecuteCommands(messageFull.Substring(start_pos, end_pos - start_pos));
                 messageFull = messageFull.Remove(start_pos - 1, end_pos - start_pos + 2);
             }
         }
@@ -315,7 +314,7 @@ public class DialogController : MonoBehaviour
 
 		backgroundDialog.transform.localScale = new Vector3(backgroundDialog.transform.localScale.x, 
 		                                                   backgroundDialog.transform.localScale.y,
-		                                                   Mathf.Max(((float)lineCount)*LINE_HEIGHT/10.0f + SPACING_BELOW_DIALOG,1f));
+		                                                   Mathf.Max(lineCount*LINE_HEIGHT/10.0f + SPACING_BELOW_DIALOG,1f));
 		backgroundDialog.transform.localPosition = new Vector3(backgroundDialog.transform.localPosition.x,
 		                                                      -(backgroundDialog.transform.localScale.z - 1f)*10f/2,
 		                                                      backgroundDialog.transform.localPosition.z);

@@ -195,7 +195,7 @@ public class HeroController : MonoBehaviour
 		//Set facing first depending on object we want to interact with / pick up
 		if (dir != Direction.Indifferent)
 		{
-			SetPosition(transform.position.x, (transform.position.y), dir);
+			SetPosition(transform.position.x, transform.position.y, dir);
 		}
 
 		//Initiate pickup animation and return to idle say after a second

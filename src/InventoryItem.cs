@@ -202,10 +202,8 @@ public class InventoryItem : ClickableObject
 	//Show description only when scrolling an item
 	public override void Scroll(Vector2 fingerPos)
 	{
-		//Get a comment based on the name
-		string msg = description;
 		//Display the item's description
-		GameObject.Find("camera/dialog").GetComponent<DialogController>().SetActionMessage(msg);
+		GameObject.Find("camera/dialog").GetComponent<DialogController>().SetActionMessage(description);
 	}
 
 	//Remove this item from the menu
