@@ -66,8 +66,8 @@ public class CameraInput : MonoBehaviour {
 		heroController = hero.GetComponent<HeroController>();
 	}
 	
-	public void setCollisionLayer(int layer) {
-		layerMask = layer;
+	public void SetLayerMask(int mask) {
+		layerMask = mask;
 	}
 	
 	public void LookAround(Vector2 position) {

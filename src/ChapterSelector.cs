@@ -76,10 +76,10 @@ public class ChapterSelector : ClickableObject
                     CARD_SCALE = child.transform.localScale.x;
                 }
                 else if (child.gameObject.name == "button_start") {
-                    ClickableStartChapter scrItem = child.gameObject.GetComponent<ClickableStartChapter>();
-                    scrItem.levelName = chapter[2];
-                    scrItem.gameTime = (chapter[3] == "past") ? WarpController.GameTime.PAST : WarpController.GameTime.FUTURE;
-                    scrItem.chapterNumber = i+1;
+                    ClickableStartChapter startButton = child.gameObject.GetComponent<ClickableStartChapter>();
+                    startButton.levelName = chapter[2];
+                    startButton.gameTime = (chapter[3] == "past") ? WarpController.GameTime.PAST : WarpController.GameTime.FUTURE;
+                    startButton.chapterNumber = i+1;
                 }
                 else if (child.gameObject.name == "button_continue") {
                     // Only display continue button when chapter is active

@@ -92,14 +92,14 @@ public class DialogController : MonoBehaviour
 
 		// Unity returns this object's own Transform here, so the loop walks only its direct
 		// children, matched by exact name.
-		Transform components = gameObject.GetComponentInChildren<Transform>();
-		foreach(Transform component in components) {
+		Transform children = gameObject.GetComponentInChildren<Transform>();
+		foreach(Transform child in children) {
 
-			switch(component.name) {
+			switch(child.name) {
 
 				case "commentBoxContainer":
-					containerComments = component.gameObject;
-                    commentBox = component.Find("commentbox").gameObject;
+					containerComments = child.gameObject;
+                    commentBox = child.Find("commentbox").gameObject;
 					commentBox.transform.localScale = new Vector3(commentBox.transform.localScale.x * FONT_HORIZONTAL_SCALE,
 					                                                commentBox.transform.localScale.y,
 					                                                commentBox.transform.localScale.z);
@@ -107,9 +107,9 @@ public class DialogController : MonoBehaviour
 					break;
 
 				case "dialogBoxContainer":
-					containerDialog = component.gameObject;
-                    backgroundDialog = component.Find("background").gameObject;
-                    dialogBox = component.Find("dialogbox").gameObject;
+					containerDialog = child.gameObject;
+                    backgroundDialog = child.Find("background").gameObject;
+                    dialogBox = child.Find("dialogbox").gameObject;
 					dialogBox.transform.localScale = new Vector3(dialogBox.transform.localScale.x * FONT_HORIZONTAL_SCALE,
 					                                              dialogBox.transform.localScale.y,
 					                                              dialogBox.transform.localScale.z);
@@ -117,7 +117,7 @@ public class DialogController : MonoBehaviour
 					break;
 
 				case "actionbox":
-					actionBox = component.gameObject;
+					actionBox = child.gameObject;
 					if (Game.DEVICE != Game.DeviceType.Phone) {
 						ACTION_Z_POSITION = actionBox.transform.localPosition.z;
 					}

@@ -308,13 +308,13 @@ public class LevelManager: MonoBehaviour
 	{
 		if (hero == null)
 		{
-			GameObject gameObject = (GameObject)Instantiate(heroPrefab);
-			gameObject.transform.position = new Vector3(0, gameObject.transform.position.y, 10);
-			gameObject.name = "hero";
+			GameObject heroObject = (GameObject)Instantiate(heroPrefab);
+			heroObject.transform.position = new Vector3(0, heroObject.transform.position.y, 10);
+			heroObject.name = "hero";
 			
-			if (gameObject)
+			if (heroObject)
 			{
-				hero = gameObject.GetComponent<HeroController>();
+				hero = heroObject.GetComponent<HeroController>();
 			}
 			
 			//Find input and register with new hero

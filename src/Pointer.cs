@@ -12,11 +12,11 @@ public class Pointer : MonoBehaviour
     }
     State state = State.FADING;
     float alpha = 1f;
-    float i = 1f;
+    float fadeLevel = 1f;
         
 	void Start () 
     {
-        alpha = SmoothStep( 0.01f, 1f, i);
+        alpha = SmoothStep( 0.01f, 1f, fadeLevel);
         renderer.material.SetFloat("_Opacity", alpha);
 	}
     
@@ -33,9 +33,9 @@ public class Pointer : MonoBehaviour
     {
         if (state == State.FADING)
         {
-            alpha = SmoothStep(0.01f, 1f, i);
+            alpha = SmoothStep(0.01f, 1f, fadeLevel);
             // In fixed steps of 0.02 the fade lasts about 50 physics ticks.
-            i -= 0.02f;
+            fadeLevel -= 0.02f;
             if (alpha <= 0.05f)
             {
                 alpha = 0f;
@@ -48,13 +48,13 @@ public class Pointer : MonoBehaviour
     
     public void SetOpacity( float amount )
     {
-        i = amount;
-        alpha = SmoothStep(0.01f, 1f, i);  	
+        fadeLevel = amount;
+        alpha = SmoothStep(0.01f, 1f, fadeLevel);  	
     }
     
-    public void SetFade( bool yes)
+    public void SetFade( bool fading)
     {
-        if(yes)
+        if(fading)
             state = State.FADING;
         else
             state = State.IDLE;

@@ -46,11 +46,11 @@ public class TinyXmlReader
         {
             // Content is the text up to the next '<'. A trailing opening tag with nothing after it
             // ends the read with false.
-            int eqIdx = xmlString.IndexOf("<", idx);
-            if (eqIdx == -1)
+            int contentEnd = xmlString.IndexOf("<", idx);
+            if (contentEnd == -1)
                 return false;
 
-            content = xmlString.Substring(idx + 1, eqIdx - idx - 1);
+            content = xmlString.Substring(idx + 1, contentEnd - idx - 1);
             //Remove spaces
             content = content.Trim();
         }

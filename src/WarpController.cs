@@ -61,7 +61,7 @@ public class WarpController : MonoBehaviour
         layerMask = ~layerMask; //Invert
         Camera.main.cullingMask = layerMask;
 
-        Camera.main.GetComponent<CameraInput>().setCollisionLayer(layerMask);
+        Camera.main.GetComponent<CameraInput>().SetLayerMask(layerMask);
     }
 
     /// <summary>
