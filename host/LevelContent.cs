@@ -3,7 +3,7 @@ using Dir = HeroController.Direction;
 using Act = ClickableWalkTo.InteractionType;
 
 // The levels' other parts: items, dialogue, past and future objects, triggers, music, the chapter card
-// and the level decorations (jobs 16-20, 23, 24). Their texts are the ward_*/yard_* files and dialogue_ward_nurse.
+// and the level decorations. Their texts are the ward_*/yard_* files and dialogue_ward_nurse.
 public static class LevelContent
 {
 	public static void Ward(GameObject level)

@@ -50,11 +50,11 @@ public class WarpController : MonoBehaviour
 
         if (gameTime == GameTime.FUTURE)
         {
-            layerMask = 256;// 1 << 8;
+            layerMask = 1 << 8;
         }
         else
         {
-            layerMask = 512;// 1 << 9;
+            layerMask = 1 << 9;
         }
 
         // Every layer except the hidden one: past hides 9 and future hides 8.
