@@ -199,14 +199,14 @@ public class ButtonsController : MonoBehaviour {
 	}
 	
 	private void SaveState() {
-		string items = string.Empty;
+		string itemNames = string.Empty;
 		for (int i = 0; i < numItems; i++) {
 			// Items that are still playing their removal animation are left out, so they do not
 			// come back on the next load.
-			if (!this.items[i].IsDying()) {
-				items += this.items[i].name + "|";
+			if (!items[i].IsDying()) {
+				itemNames += items[i].name + "|";
 			}
 		}
-		PersistentData.SetString("InventoryItems", items);
+		PersistentData.SetString("InventoryItems", itemNames);
 	}
 }

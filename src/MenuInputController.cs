@@ -112,11 +112,11 @@ public class MenuInputController : MonoBehaviour
         {
             // Mouse drag follows the same rule as touch: the delta is measured from the last
             // scroll position.
-            Vector2 pos = new Vector2(Input.mousePosition.x, Input.mousePosition.y) - downPos;
-            if (isScrolling || (pos.sqrMagnitude > SCROLL_THRESHOLD * SCROLL_THRESHOLD && touched != null))
+            Vector2 delta = new Vector2(Input.mousePosition.x, Input.mousePosition.y) - downPos;
+            if (isScrolling || (delta.sqrMagnitude > SCROLL_THRESHOLD * SCROLL_THRESHOLD && touched != null))
             {
                 isScrolling = true;
-                Scroll(pos);
+                Scroll(delta);
                 downPos = Input.mousePosition;
             }
         }
