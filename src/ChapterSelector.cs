@@ -64,7 +64,7 @@ public class ChapterSelector : ClickableObject
             chapters[i].transform.parent = this.transform;
             chapters[i].transform.localPosition = new Vector3( (i+curPos)*SPACING, 0.0f, 0.0f);
 
-            foreach(Transform child in chapters[i].gameObject.transform) {
+            foreach(Transform child in chapters[i].transform) {
 
                 if (child.gameObject.name == "image") {
                     child.renderer.material.mainTexture = (Texture)Resources.Load(chapter[1]);
@@ -132,7 +132,7 @@ public class ChapterSelector : ClickableObject
         {
             if (chapters[i] == null) continue;
 
-            Transform t = chapters[i].gameObject.transform;
+            Transform t = chapters[i].transform;
             t.localPosition = new Vector3( (i+curPos)*SPACING, 0.0f, 0.0f);
         }
     }

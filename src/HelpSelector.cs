@@ -52,7 +52,7 @@ public class HelpSelector : ClickableObject
             icons[i].transform.parent = this.transform;
             icons[i].transform.localPosition = new Vector3( (i+curPos)*SPACING, icons[i].transform.localPosition.y, icons[i].transform.localPosition.z);
 
-            foreach(Transform child in icons[i].gameObject.transform) {
+            foreach(Transform child in icons[i].transform) {
                 if (child.gameObject.name == "image") {
                     child.renderer.material.mainTexture = (Texture)Resources.Load(icon[0]);
                     // Scale comes from the image child here, not from a card child.
@@ -94,7 +94,7 @@ public class HelpSelector : ClickableObject
         {
             if (icons[i] == null) continue;
 
-            Transform t = icons[i].gameObject.transform;
+            Transform t = icons[i].transform;
             // OFFSET shifts the whole row right of this object's origin.
             t.localPosition = new Vector3( (i+curPos)*SPACING + HelpSelector.OFFSET, t.localPosition.y, t.localPosition.z);
         }
